@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum ActionToDo
+{
+	MoveLeft,
+	MoveRight,
+	MoveUp,
+	MoveDown
+}

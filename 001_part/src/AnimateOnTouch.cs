@@ -1,0 +1,40 @@
+using UnityEngine;
+
+[System.Serializable]
+public class AnimateOnTouch : BaseGameObjectScript {
+
+  public AnimationClip[] allAnimations;
+
+  private int nextAnimationIndex = 0;
+
+
+  public override AnimationClip getNextAnimation() {
+    AnimationClip anim = null;
+    if (allAnimations.Length != 0) {
+      // Wraps round the clip list; with 3 clips taps play 0, 1, 2, 0, and the modulo also stays
+      // valid if the array shrinks.
+      int a = nextAnimationIndex % allAnimations.Length;
+      anim = allAnimations[a];
+      nextAnimationIndex = a + 1;
+    }
+    return anim;
+  }
+
+
+  public override void playNextAnimation() {
+
+    AnimationClip clip = getNextAnimation();
+    if (clip != null) {
+      // Needs an Animation component holding a clip with the same name.
+      Animation anim = (Animation) GetComponent(typeof(Animation));
+      anim.Play(clip.name);
+    }
+  }
+
+
+  public override void Update() {
+
+    if (gameObjectWasTouched())
+      playNextAnimation();
+  }
+}

@@ -1,0 +1,991 @@
+using System;
+using System.Linq;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+/// <summary>
+/// Slide-up menu for one model: a scrollable row of buttons that either repaints every renderer in
+/// partsToBePainted or shows one entry of partsToBeChanged and hides the rest.
+/// </summary>
+[Serializable]
+[RequireComponent(typeof(BoxCollider))]
+public class HorizontalMenu : BaseGameObjectScript
+{
+  /// <summary>
+  /// Sets the starting value of SHOWING_MENU_GUI in the constructor and whether
+  /// configureHorizontalMenuWindowRect places the window fully up or with only the tab showing.
+  /// </summary>
+  private bool GUI_STARTS_SHOWN = true;
+  
+  private bool SHOWING_MENU_GUI;
+  
+  private bool IS_MATERIALS_MENU = true;
+  
+  private bool REORIENTATION_ENABLED;
+  
+  /// <summary>
+  /// Read once when the instance is created, so the layout math below keeps these sizes after a
+  /// screen resize or rotation.
+  /// </summary>
+  private int SCREEN_WIDTH = Screen.width;
+  
+  private int SCREEN_HEIGHT = Screen.height;
+  
+  private GUIStyle noneStyle = new GUIStyle();
+  
+  public Texture2D[] materialsButtonsTextures;
+  
+  public Texture2D[] materialsButtons2xTextures;
+  
+  public Material[] materialsList;
+  
+  public Renderer[] partsToBePainted;
+  
+  public Texture2D[] partsButtonsTextures;
+  
+  public Texture2D[] partsButtons2xTextures;
+  
+  public GameObject[] partsToBeChanged;
+  
+  private GameObject windowAnimatable;
+  
+  private float windowPosY;
+  
+  private Rect scrollSize;
+  
+  private Rect windowRect;
+  
+  private Rect currentMenuRect;
+  
+  private Rect scrollWindow;
+  
+  private float tabHeight;
+  
+  private float scrollStartingY;
+  
+  private int iPadLeftMargin = 224;
+  
+  private int iPhoneLeftMargin;
+  
+  private GUIDeviceImages guiDeviceImages;
+  
+  private Texture2D menuBackgroundTexture;
+  
+  private Texture2D menuLeftTexture;
+  
+  private Texture2D menuRightTexture;
+  
+  private Texture2D menuFrameTexture;
+  
+  private Texture2D materialsSwitchTexture;
+  
+  private Texture2D partsSwitchTexture;
+  
+  private Texture2D noPartsSwitchTexture;
+  
+  private Texture2D menuTabTexture;
+  
+  private Rect buttonSize;
+  
+  public GUISkin optionsSkin;
+  
+  private float scrollVelocity;
+  
+  private float timeTouchPhaseEnded;
+  
+  private float previousDelta;
+  
+  private float inertiaDuration = 0.5f;
+  
+  private Vector2 scrollPosition;
+  
+  private int numRows;
+  
+  private Vector2 rowSize;
+  
+  private int leftListMargin = 163;
+  
+  private int rightListMargin = 32;
+  
+  private float marginBetweenButtons;
+  
+  /// <summary>
+  /// Index of the button pressed during OnGUI, or -1 for none; Update applies it on the touch's
+  /// Ended phase and then resets it to -1.
+  /// </summary>
+  private int buttonFromMenuSelected = -1;
+  
+  private float animDuration = 1f;
+  
+  private Vector2 size;
+  
+  private Vector2 pos = new Vector2(0, 0);
+  
+  private Rect rect;
+  
+  private Vector2 pivot;
+  
+  private float angle;
+  
+  private DeviceOrientation lastOrientation = DeviceOrientation.LandscapeLeft;
+  
+  private Vector3[] changeablePartsSizes;
+  
+  public HorizontalMenu()
+  {
+    SHOWING_MENU_GUI = GUI_STARTS_SHOWN;
+  }
+  
+  public override void afterEnableScript()
+  {
+    HorizontalMenu self = this;
+    Transform transform = gameObject.transform;
+    // Only the first Renderer in the children is checked, and it must exist or the log line below
+    // throws.
+    Renderer renderer = (Renderer)transform.GetComponentInChildren(typeof(Renderer));
+    Debug.Log("HorizMenu AFTER ENABLE - is renderer enabled? " + renderer.enabled + "[ " + renderer + " ]");
+    bool rendererEnabled = renderer.enabled;
+    if (rendererEnabled)
+      self.updateTabsMenu();
+    else
+      disableScript();
+  }
+  
+  public override void beforeDisableScript()
+  {
+    HorizontalMenuPlugin.hideButtonsMenuForGameObject(gameObject);
+  }
+  
+  /// <summary>
+  /// Names are taken from the 1x textures, so the 1x arrays decide the counts sent to the plugin;
+  /// an empty array sends a null name list with a count of 0.
+  /// </summary>
+  private void updateTabsMenu()
+  {
+    string[] materialNames = (string[])null;
+    string[] partNames = (string[])null;
+    int materialsCount = materialsButtonsTextures.Length;
+    int i;
+    if (materialsCount > 0)
+    {
+      materialNames = new string[materialsCount];
+      for (i = 0; i < materialsCount; ++i)
+        materialNames[i] = materialsButtonsTextures[i].name;
+    }
+    int partsCount = partsButtonsTextures.Length;
+    if (partsCount > 0)
+    {
+      partNames = new string[partsCount];
+      for (int j = 0; j < partsButtonsTextures.Length; ++j)
+        partNames[j] = partsButtonsTextures[j].name;
+    }
+    HorizontalMenuPlugin.configWithMaterialsButtons(materialNames, materialsCount);
+    HorizontalMenuPlugin.configWithPartsButtons(partNames, partsCount);
+    HorizontalMenuPlugin.refreshButtonsMenuForGameObject(gameObject);
+  }
+  
+  public override void buttonTouchedInTab(string buttonIndexAndTabIndex)
+  {
+    HorizontalMenuPlugin.buttonTouchedInTab(buttonIndexAndTabIndex);
+  }
+  
+  public override bool iPad()
+  {
+    return DeviceInspectorPlugin.isIpad();
+  }
+  
+  public override bool isTablet()
+  {
+    return DeviceInspectorPlugin.isAndroidTablet();
+  }
+  
+  /// <summary>
+  /// The retina array is indexed with the same index as the 1x array, so both arrays must be the
+  /// same length.
+  /// </summary>
+  public override Texture2D getMaterialsButtonsTexturesAtIndex(object index)
+  {
+    return (!DeviceInspectorPlugin.isRetinaDevice()) ? materialsButtonsTextures[RuntimeServices.UnboxInt32(index)] : materialsButtons2xTextures[RuntimeServices.UnboxInt32(index)];
+  }
+  
+  public override Texture2D getPartsButtonsTextures(object index)
+  {
+    return (!DeviceInspectorPlugin.isRetinaDevice()) ? partsButtonsTextures[RuntimeServices.UnboxInt32(index)] : partsButtons2xTextures[RuntimeServices.UnboxInt32(index)];
+  }
+  
+  public override bool hasPartsToBeChanged()
+  {
+    return partsToBeChanged.Length > 0;
+  }
+  
+  public override void configureHorizontalMenuWindowRect()
+  {
+    // The scroll strip is as wide as the screen and as tall as the left cap texture; the window is
+    // the tab plus that strip.
+    scrollSize = new Rect(0, 0, (float)SCREEN_WIDTH, (float)menuLeftTexture.height);
+    tabHeight = menuTabTexture.height;
+    float windowHeight = tabHeight + scrollSize.height;
+    if (GUI_STARTS_SHOWN)
+      windowPosY = (float)SCREEN_HEIGHT - windowHeight;
+    else
+      windowPosY = (float)SCREEN_HEIGHT - tabHeight;
+    int leftMargin = iPhoneLeftMargin;
+    bool isIPad = iPad();
+    if (isIPad)
+    {
+      leftMargin = iPadLeftMargin;
+      bool isRetina = DeviceInspectorPlugin.isRetinaDevice();
+      if (isRetina)
+        leftMargin *= 2;
+    }
+    windowRect = new Rect((float)leftMargin, windowPosY, scrollSize.width, windowHeight);
+    scrollStartingY = tabHeight;
+    bool startsShown = GUI_STARTS_SHOWN;
+    if (startsShown)
+    {
+      GUIStateManager guiStateManager = getGUIStateManager();
+      // The rect is registered under "menu_frame" only when the menu starts shown;
+      // toggleShowingMenu adds and removes the same key later.
+      guiStateManager.addGUIRect(windowRect, "menu_frame");
+    }
+  }
+  
+  public override void addMenu()
+  {
+    GUI.skin = optionsSkin;
+    updateWindowRectAnimated();
+    // Runs in OnGUI, so windowRect first takes the position iTween is animating on
+    // windowAnimatable.
+    GUI.Window(1, windowRect, windowId => DoMenuWindow(), string.Empty, noneStyle);
+  }
+  
+  public override void DoMenuWindow()
+  {
+    // Draw order sets the layering: the background goes under the buttons and the caps and frame
+    // go over them, then the switch and the tab are drawn on top.
+    configureButtonsSize();
+    setupBackgroundImage();
+    addScrollableButtons();
+    setupFrontImage();
+    addSwitchButton();
+    addTabButton();
+  }
+  
+  public override void configureButtonsSize()
+  {
+    // The first materials texture sets the size of every button, so materialsButtonsTextures must
+    // not be empty even when parts are shown.
+    Texture2D firstButtonTexture = getMaterialsButtonsTexturesAtIndex((object)0);
+    buttonSize = new Rect(0, 0, (int)firstButtonTexture.width, (int)firstButtonTexture.height);
+    // Example: a 100 px button gives a 50 px gap before, between and after the buttons.
+    marginBetweenButtons = buttonSize.width / 2f;
+  }
+  
+  public override void setupBackgroundImage()
+  {
+    Rect imageRect = new Rect(0, scrollStartingY, menuBackgroundTexture.width, menuBackgroundTexture.height);
+    GUI.Box(imageRect, menuBackgroundTexture, noneStyle);
+  }
+  
+  public override void setupFrontImage()
+  {
+    setupFrontLeftImage();
+    setupFrontRightImage();
+    setupFrontFrameImage();
+  }
+  
+  public override void setupFrontFrameImage()
+  {
+    Rect imageRect = new Rect(menuLeftTexture.width, scrollStartingY, menuFrameTexture.width, menuFrameTexture.height);
+    GUI.Box(imageRect, menuFrameTexture, noneStyle);
+  }
+  
+  public override void setupFrontLeftImage()
+  {
+    Rect imageRect = new Rect(0, scrollStartingY, menuLeftTexture.width, menuLeftTexture.height);
+    GUI.Box(imageRect, menuLeftTexture, noneStyle);
+  }
+  
+  public override void setupFrontRightImage()
+  {
+    // The caps and frame are placed edge to edge: left cap, frame, then right cap.
+    Rect imageRect = new Rect((float)(menuLeftTexture.width + menuFrameTexture.width), scrollStartingY, menuRightTexture.width, menuRightTexture.height);
+    GUI.Box(imageRect, menuRightTexture, noneStyle);
+  }
+  
+  public override void toggleMaterialsOrPartsButtons()
+  {
+    IS_MATERIALS_MENU = !IS_MATERIALS_MENU;
+  }
+  
+  public override void addSwitchButton()
+  {
+    Texture2D switchTexture = (Texture2D)null;
+    // With no changeable parts the switch is drawn but does nothing.
+    bool hasParts = hasPartsToBeChanged();
+    if (hasParts)
+    {
+      bool isMaterialsMenu = IS_MATERIALS_MENU;
+      if (isMaterialsMenu)
+        switchTexture = materialsSwitchTexture;
+      else
+        switchTexture = partsSwitchTexture;
+    }
+    else
+    {
+      switchTexture = noPartsSwitchTexture;
+    }
+    // Phone offsets; the iPad offsets are given in points and doubled on retina, roughly.
+    int buttonX = 22;
+    int buttonY = 110;
+    bool isIPad = iPad();
+    if (isIPad)
+    {
+      bool isRetina = DeviceInspectorPlugin.isRetinaDevice();
+      if (isRetina)
+      {
+        buttonX = 24;
+        buttonY = 106;
+      }
+      else
+      {
+        buttonX = 12;
+        buttonY = 53;
+      }
+    }
+    bool buttonPressed = GUI.Button(new Rect(buttonX, buttonY, switchTexture.width, switchTexture.height), (Texture)switchTexture, noneStyle);
+    bool switchClicked = buttonPressed;
+    if (switchClicked)
+    {
+      bool canSwitch = hasPartsToBeChanged();
+      if (canSwitch)
+      {
+        Debug.Log("Switch clicked");
+        toggleMaterialsOrPartsButtons();
+      }
+    }
+  }
+  
+  public override void addTabButton()
+  {
+    object tabX = null;
+    bool isIPad = iPad();
+    if (isIPad)
+    {
+      // On iPad the tab is centred on a fixed 320 px (640 px on retina) width, not on the window
+      // width.
+      int menuWidth = !DeviceInspectorPlugin.isRetinaDevice() ? 320 : 640;
+      tabX = (object)((float)menuWidth / 2f - menuTabTexture.width / 2f);
+    }
+    else
+    {
+      tabX = (object)(windowRect.width / 2f - menuTabTexture.width / 2f);
+    }
+    int tabY = 0;
+    Rect tabRect = new Rect(RuntimeServices.UnboxSingle(tabX), (int)tabY, (int)menuTabTexture.width, (int)menuTabTexture.height);
+    bool buttonPressed = GUI.Button(tabRect, menuTabTexture, noneStyle);
+    bool tabClicked = buttonPressed;
+    if (tabClicked)
+    {
+      Debug.Log("Tab clicked");
+      toggleShowingMenu();
+    }
+  }
+  
+  public override void paintWithMaterial(Material material)
+  {
+    Renderer[] renderers = partsToBePainted;
+    for (int i = 0; i < renderers.Length; ++i)
+    {
+      Renderer part = renderers[i];
+      part.material = material;
+    }
+  }
+  
+  public override void paintWithMaterialAtIndex(int materialIndex)
+  {
+    Material mat = materialsList[materialIndex];
+    paintWithMaterial(mat);
+  }
+  
+  public override void addScrollableButtons()
+  {
+    bool isMaterialsMenu = IS_MATERIALS_MENU;
+    if (isMaterialsMenu)
+      numRows = materialsButtonsTextures.Length;
+    else
+      numRows = partsButtonsTextures.Length;
+    rowSize.x = buttonSize.width;
+    rowSize.y = buttonSize.height;
+    DoScrollWindow();
+  }
+  
+  public override void DoScrollWindow()
+  {
+    Vector2 viewSize;
+    viewSize = default(Vector2);
+    Rect viewRect;
+    viewRect = default(Rect);
+    float scale;
+    bool isIPad = iPad();
+    if (isIPad)
+    {
+      scale = 1f;
+      bool isRetina = DeviceInspectorPlugin.isRetinaDevice();
+      if (isRetina)
+        scale = 2f;
+      viewSize = new Vector2((int)menuFrameTexture.width, (int)(menuLeftTexture.height + 100 * scale));
+      viewRect = new Rect((int)menuLeftTexture.width, 0, (int)viewSize.x, (int)viewSize.y);
+    }
+    else
+    {
+      viewSize = new Vector2((int)scrollSize.width - leftListMargin - rightListMargin, (int)(scrollSize.height + 100));
+      viewRect = new Rect((int)leftListMargin, 0, (int)viewSize.x, (int)viewSize.y);
+    }
+    // Content width is n buttons plus n+1 gaps. Example: 3 buttons of 100 px with 50 px gaps give
+    // 300 + 200 = 500 px.
+    Rect contentRect = new Rect(0, 0, rowSize.x * numRows + marginBetweenButtons * (numRows + 1), rowSize.y);
+    scrollPosition = GUI.BeginScrollView(viewRect, scrollPosition, contentRect, false, false);
+    float buttonY;
+    buttonY = default(float);
+    bool isIPadDevice = iPad();
+    if (isIPadDevice)
+    {
+      buttonY = 53;
+      bool isRetinaDevice = DeviceInspectorPlugin.isRetinaDevice();
+      if (isRetinaDevice)
+        buttonY *= 2;
+    }
+    else
+    {
+      buttonY = 110;
+    }
+    Rect buttonRect = new Rect(marginBetweenButtons, buttonY, rowSize.x, rowSize.y);
+    for (int row = 0; row < numRows; ++row)
+    {
+      bool buttonPressed = false;
+      bool isMaterialsMenu = IS_MATERIALS_MENU;
+      if (isMaterialsMenu)
+        buttonPressed = GUI.Button(buttonRect, (Texture)getMaterialsButtonsTexturesAtIndex((object)row));
+      else
+        buttonPressed = GUI.Button(buttonRect, (Texture)getPartsButtonsTextures((object)row));
+      bool rowClicked = buttonPressed;
+      if (rowClicked)
+      {
+        Debug.Log("Player clicked on row " + row);
+        // The choice is only recorded here; painting or part swapping happens in
+        // updateScrollWindow when the touch ends, and only if that touch ends inside the window.
+        buttonFromMenuSelected = row;
+      }
+      buttonRect.x = buttonRect.x + (rowSize.x + marginBetweenButtons);
+    }
+    GUI.EndScrollView();
+  }
+  
+  public override void updateScrollWindow()
+  {
+    // Inertia runs only when there is not exactly one touch; two or more fingers never drag the
+    // list.
+    bool notSingleTouch = Input.touchCount != 1;
+    if (notSingleTouch)
+    {
+      bool isScrolling = scrollVelocity != 0;
+      if (isScrolling)
+      {
+        // progress starts at 0 and goes up as time passes; Lerp clamps it, so the velocity reaches
+        // 0 after inertiaDuration. The stop test below compares progress with inertiaDuration
+        // itself.
+        float progress = (Time.time - timeTouchPhaseEnded) / inertiaDuration;
+        float currentVelocity = Mathf.Lerp(scrollVelocity, 0, progress);
+        // Inertia moves scrollPosition.y, while dragging moves scrollPosition.x.
+        scrollPosition.y = scrollPosition.y + (float)currentVelocity * Time.deltaTime;
+        bool inertiaFinished = !(progress < inertiaDuration);
+        if (inertiaFinished)
+          scrollVelocity = 0;
+      }
+    }
+    else
+    {
+      Touch touch = Input.touches[0];
+      // Touch y starts at the bottom of the screen and GUI y starts at the top, so y is flipped
+      // before the hit test against windowRect.
+      Vector2 touchPoint = new Vector2(touch.position.x, SCREEN_HEIGHT - touch.position.y);
+      bool insideFrame = windowRect.Contains(touchPoint);
+      Debug.Log("Touched inside scroll frame: " + insideFrame + ", touch = " + touchPoint + ", wRect = " + windowRect);
+      bool touchedInside = insideFrame;
+      if (touchedInside)
+      {
+        bool began = touch.phase == TouchPhase.Began;
+        if (began)
+        {
+          previousDelta = 0;
+          scrollVelocity = 0;
+        }
+        else
+        {
+          bool canceled = touch.phase == TouchPhase.Canceled;
+          if (canceled)
+          {
+            previousDelta = 0;
+          }
+          else
+          {
+            bool moved = touch.phase == TouchPhase.Moved;
+            if (moved)
+            {
+              // Dragging maps the screen axis and sign to the current orientation so the list
+              // follows the finger; an Unknown or face-up/face-down orientation does not scroll
+              // it.
+              DeviceOrientation orientation = getDeviceOrientation();
+              bool isLandscapeLeft = orientation == DeviceOrientation.LandscapeLeft;
+              if (isLandscapeLeft)
+              {
+                previousDelta = touch.deltaPosition.x;
+                scrollPosition.x = scrollPosition.x - touch.deltaPosition.x;
+              }
+              else
+              {
+                bool isLandscapeRight = orientation == DeviceOrientation.LandscapeRight;
+                if (isLandscapeRight)
+                {
+                  previousDelta = touch.deltaPosition.x;
+                  scrollPosition.x = scrollPosition.x + touch.deltaPosition.x;
+                }
+                else
+                {
+                  bool isPortrait = orientation == DeviceOrientation.Portrait;
+                  if (isPortrait)
+                  {
+                    previousDelta = touch.deltaPosition.y;
+                    scrollPosition.x = scrollPosition.x + touch.deltaPosition.y;
+                  }
+                  else
+                  {
+                    bool isPortraitUpsideDown = orientation == DeviceOrientation.PortraitUpsideDown;
+                    if (isPortraitUpsideDown)
+                    {
+                      previousDelta = touch.deltaPosition.y;
+                      scrollPosition.x = scrollPosition.x - touch.deltaPosition.y;
+                    }
+                  }
+                }
+              }
+            }
+            else
+            {
+              bool ended = touch.phase == TouchPhase.Ended;
+              if (ended)
+              {
+                bool hasSelection = buttonFromMenuSelected > -1;
+                if (hasSelection)
+                {
+                  Debug.Log("Player selected row " + buttonFromMenuSelected);
+                  bool isMaterialsMenu = IS_MATERIALS_MENU;
+                  if (isMaterialsMenu)
+                    paintWithMaterial((Material)materialsList[buttonFromMenuSelected]);
+                  else
+                    changeToPart((int)buttonFromMenuSelected);
+                  buttonFromMenuSelected = -1;
+                }
+                else
+                {
+                  // A release with a vertical delta under 10 px keeps the previous velocity, and
+                  // the inertia clock still restarts.
+                  bool isSwipe = !((float)Mathf.Abs(touch.deltaPosition.y) < 10);
+                  if (isSwipe)
+                    scrollVelocity = touch.deltaPosition.y / touch.deltaTime;
+                  timeTouchPhaseEnded = Time.time;
+                }
+              }
+            }
+          }
+        }
+      }
+      else
+      {
+        GUIStateManager guiStateManager = getGUIStateManager();
+        bool canBeGUITouch = guiStateManager.canBeGUITouch();
+        // A touch outside the menu toggles it only when the GUI state allows it and the touch hits
+        // a collider in the scene.
+        bool shouldToggle = canBeGUITouch && detectCollision(touch);
+        if (shouldToggle)
+        {
+          Debug.Log("TOGGLE!");
+          toggleShowingMenu();
+        }
+      }
+    }
+  }
+  
+  public override bool detectCollision(Touch touch)
+  {
+    object screenPoint = null;
+    RaycastHit hit;
+    hit = default(RaycastHit);
+    Ray ray;
+    ray = default(Ray);
+    bool collided = false;
+    // A left mouse press takes priority over the touch, so this also works in the editor; a touch
+    // that is not in its Began phase leaves no point, so nothing is hit.
+    bool leftClick = Input.GetMouseButtonDown(0);
+    if (leftClick)
+    {
+      Debug.Log("Pressed left click.");
+      screenPoint = Input.mousePosition;
+    }
+    else
+    {
+      Debug.Log("Screen touched");
+      bool began = touch.phase == TouchPhase.Began;
+      if (began)
+      {
+        screenPoint = (Vector3)touch.position;
+      }
+    }
+    bool hasPoint = !RuntimeServices.EqualityOperator(screenPoint, null);
+    if (hasPoint)
+    {
+      ray = Camera.main.ScreenPointToRay((Vector3)screenPoint);
+      // Ray length is 100 world units; colliders farther away are not hit.
+      collided = Physics.Raycast(ray, out hit, 100);
+      Debug.Log("Collision = " + collided);
+      bool hitSomething = collided;
+      if (hitSomething)
+      {
+        Debug.Log("THIS IS " + hit.transform.gameObject);
+      }
+    }
+    return collided;
+  }
+  
+  public override void toggleShowingMenu()
+  {
+    GUIStateManager guiStateManager = getGUIStateManager();
+    SHOWING_MENU_GUI = !SHOWING_MENU_GUI;
+    Debug.Log("SHOWING_MENU_GUI: " + SHOWING_MENU_GUI);
+    bool showing = SHOWING_MENU_GUI;
+    if (showing)
+    {
+      slideUpMenu();
+      // currentMenuRect is registered here, which is the target rect set by slideUpMenu, not the
+      // rect during the animation.
+      guiStateManager.addGUIRect(currentMenuRect, "menu_frame");
+    }
+    else
+    {
+      slideDownMenu();
+      guiStateManager.removeGUIRect("menu_frame");
+    }
+  }
+  
+  public override GUIStateManager getGUIStateManager()
+  {
+    return (GUIStateManager)GetComponent(typeof(GUIStateManager));
+  }
+  
+  public override void slideUpMenu()
+  {
+    Debug.Log("slideUp animation");
+    currentMenuRect = windowRect;
+    DeviceOrientation orientation = getDeviceOrientation();
+    bool isLandscapeLeft = orientation == DeviceOrientation.LandscapeLeft;
+    if (isLandscapeLeft)
+      currentMenuRect.y = SCREEN_HEIGHT - windowRect.height;
+    else
+    {
+      bool isLandscapeRight = orientation == DeviceOrientation.LandscapeRight;
+      if (isLandscapeRight)
+        currentMenuRect.y = SCREEN_HEIGHT - windowRect.height;
+      else
+      {
+        bool isPortrait = orientation == DeviceOrientation.Portrait;
+        if (isPortrait)
+          currentMenuRect.y = 0;
+        else
+        {
+          bool isPortraitUpsideDown = orientation == DeviceOrientation.PortraitUpsideDown;
+          if (isPortraitUpsideDown)
+            currentMenuRect.y = 0;
+        }
+      }
+    }
+    // The tween moves the helper object; addMenu copies its position into windowRect on every GUI
+    // pass.
+    iTween.MoveTo(windowAnimatable, new Vector3(currentMenuRect.x, currentMenuRect.y, 0), animDuration);
+  }
+  
+  public override void slideDownMenu()
+  {
+    Debug.Log("slideDown animation");
+    currentMenuRect = windowRect;
+    DeviceOrientation orientation = getDeviceOrientation();
+    bool isLandscapeLeft = orientation == DeviceOrientation.LandscapeLeft;
+    if (isLandscapeLeft)
+      currentMenuRect.y = SCREEN_HEIGHT - tabHeight;
+    else
+    {
+      bool isLandscapeRight = orientation == DeviceOrientation.LandscapeRight;
+      if (isLandscapeRight)
+        currentMenuRect.y = SCREEN_HEIGHT - tabHeight;
+      else
+      {
+        bool isPortrait = orientation == DeviceOrientation.Portrait;
+        if (isPortrait)
+          currentMenuRect.y = 0;
+        else
+        {
+          bool isPortraitUpsideDown = orientation == DeviceOrientation.PortraitUpsideDown;
+          if (isPortraitUpsideDown)
+            currentMenuRect.y = 0;
+        }
+      }
+    }
+    iTween.MoveTo(windowAnimatable, new Vector3(currentMenuRect.x, currentMenuRect.y, 0), animDuration);
+  }
+  
+  public override void updateWindowRectAnimated()
+  {
+    Vector3 animatedPosition = windowAnimatable.transform.localPosition;
+    windowRect.x = animatedPosition.x;
+    windowRect.y = animatedPosition.y;
+  }
+  
+  public override void initWindowAnimatableObject()
+  {
+    windowAnimatable = new GameObject();
+    // Start calls this before configureHorizontalMenuWindowRect has set windowRect, so the helper
+    // starts at windowRect's current value.
+    windowAnimatable.transform.localPosition = new Vector2(windowRect.x, windowRect.y);
+  }
+  
+  public override void loadGUITextures()
+  {
+    Camera mainCamera = Camera.mainCamera;
+    guiDeviceImages = (GUIDeviceImages)mainCamera.GetComponent(typeof(GUIDeviceImages));
+    menuLeftTexture = guiDeviceImages.getMenuLeftTexture();
+    menuRightTexture = guiDeviceImages.getMenuRightTexture();
+    menuFrameTexture = guiDeviceImages.getMenuFrameTexture();
+    materialsSwitchTexture = guiDeviceImages.getMenuMaterialsSwitchTexture();
+    partsSwitchTexture = guiDeviceImages.getMenuPartsSwitchTexture();
+    noPartsSwitchTexture = guiDeviceImages.getMenuNoPartsSwitchTexture();
+    menuTabTexture = guiDeviceImages.getMenuTabTexture();
+    menuBackgroundTexture = guiDeviceImages.getMenuBackgroundTexture();
+  }
+  
+  public override void createGUI()
+  {
+  }
+  
+  public override DeviceOrientation getDeviceOrientation()
+  {
+    object orientation = null;
+    bool reorientationEnabled = REORIENTATION_ENABLED;
+    if (reorientationEnabled)
+      orientation = Input.deviceOrientation;
+    else
+      orientation = DeviceOrientation.LandscapeLeft;
+    // With reorientation turned off, every orientation branch acts as LandscapeLeft.
+    return (DeviceOrientation)orientation;
+  }
+  
+  public override bool orientationDidChange()
+  {
+    Debug.Log((object)("CURRENT MENU RECT Y: " + currentMenuRect.y));
+    // Calls getDeviceOrientation twice, so a change between the two calls is stored as the new
+    // orientation without being reported.
+    bool changed = lastOrientation != getDeviceOrientation();
+    lastOrientation = getDeviceOrientation();
+    return changed;
+  }
+  
+  public override object getAngleForOrientation(DeviceOrientation orientation)
+  {
+    object orientationAngle = null;
+    bool isLandscapeLeft = orientation == DeviceOrientation.LandscapeLeft;
+    if (isLandscapeLeft)
+      orientationAngle = (object)(0);
+    else
+    {
+      bool isLandscapeRight = orientation == DeviceOrientation.LandscapeRight;
+      if (isLandscapeRight)
+        orientationAngle = (object)(180);
+      else
+      {
+        bool isPortrait = orientation == DeviceOrientation.Portrait;
+        if (isPortrait)
+          orientationAngle = (object)(90);
+        else
+        {
+          bool isPortraitUpsideDown = orientation == DeviceOrientation.PortraitUpsideDown;
+          if (isPortraitUpsideDown)
+            orientationAngle = (object)(-90);
+          else
+            orientationAngle = (object)(0);
+        }
+      }
+    }
+    return orientationAngle;
+  }
+  
+  public override void updateMenuOrientation()
+  {
+    bool needsUpdate = orientationDidChange() && getDeviceOrientation() != DeviceOrientation.Unknown;
+    if (needsUpdate)
+    {
+      size.x = scrollSize.width;
+      size.y = scrollSize.height;
+      // When hidden, the menu is pushed off screen by the strip height along the axis of the
+      // current rotation.
+      float hiddenOffset = size.y;
+      bool showing = SHOWING_MENU_GUI;
+      if (showing)
+        hiddenOffset = 0;
+      angle = (float)RuntimeServices.UnboxSingle(getAngleForOrientation(getDeviceOrientation()));
+      pos = new Vector2(0, Screen.height - size.y + hiddenOffset);
+      bool isMinus90 = angle == -90;
+      if (isMinus90)
+      {
+        // The -90 and 90 cases place the unrotated rect so that, after rotating around its centre,
+        // it lies along the right or left edge.
+        pos.x = Screen.width - size.y / 2 - size.x / 2 + hiddenOffset;
+        pos.y = (Screen.height - size.y) / 2;
+      }
+      else
+      {
+        bool is90 = angle == 90;
+        if (is90)
+        {
+          pos.x = -size.x / 2 + size.y / 2 - hiddenOffset;
+          pos.y = (Screen.height - size.y) / 2;
+        }
+        else
+        {
+          bool is180 = angle == 180;
+          if (is180)
+          {
+            pos.y = 0 - hiddenOffset;
+          }
+        }
+      }
+      float depth = windowAnimatable.transform.localPosition.z;
+      windowAnimatable.transform.localPosition = new Vector3(pos.x, pos.y, depth);
+      Vector3 animatedPosition = windowAnimatable.transform.localPosition;
+      windowRect.x = animatedPosition.x;
+      windowRect.y = animatedPosition.y;
+      rect = windowRect;
+      // The GUI rotation pivot is the centre of the rect placed this way.
+      pivot = new Vector2(rect.xMin + rect.width * 0.5f, rect.yMin + rect.height * 0.5f);
+    }
+  }
+  
+  public override Matrix4x4 rotateGUIMatrix()
+  {
+    // The previous GUI matrix is returned so the caller can put it back after drawing; otherwise
+    // the rotation would carry over into other OnGUI code.
+    Matrix4x4 matrixBackup = GUI.matrix;
+    GUIUtility.RotateAroundPivot(angle, pivot);
+    return matrixBackup;
+  }
+  
+  public override void restoreGUIMatrix(Matrix4x4 matrixBackup)
+  {
+    GUI.matrix = matrixBackup;
+  }
+  
+  public override void drawGUIWithDeviceOrientation()
+  {
+    updateMenuOrientation();
+    Matrix4x4 matrixBackup = rotateGUIMatrix();
+    createGUI();
+    restoreGUIMatrix(matrixBackup);
+  }
+  
+  public override void saveChangeablePartsSizes()
+  {
+    // Must run before any showPart call, because parts are hidden by setting their scale to zero
+    // and shown again from this saved scale.
+    changeablePartsSizes = new Vector3[partsToBeChanged.Length];
+    for (int i = 0; i < partsToBeChanged.Length; ++i)
+    {
+      Vector3 partScale = partsToBeChanged[i].transform.localScale;
+      changeablePartsSizes[i] = partScale;
+    }
+  }
+  
+  public override void showOnlyDefaultParts()
+  {
+    bool hasParts = partsToBeChanged.Length > 0;
+    if (hasParts)
+      changeToPart(0);
+  }
+  
+  public override void changeToPart(int index)
+  {
+    int partIndex = 0;
+    GameObject[] parts = partsToBeChanged;
+    // partIndex always equals i; the selected part gets its saved scale and every other part is
+    // scaled to zero, so it is hidden but stays active.
+    for (int i = 0; i < parts.Length; ++i)
+    {
+      GameObject part = parts[i];
+      bool isSelected = partIndex == index;
+      if (isSelected)
+        showPart(part, index);
+      else
+        hidePart(part);
+      ++partIndex;
+    }
+  }
+  
+  public override void hidePart(GameObject part)
+  {
+    part.transform.localScale = Vector3.zero;
+  }
+  
+  public override void showPart(GameObject part, int index)
+  {
+    part.transform.localScale = changeablePartsSizes[index];
+  }
+  
+  public override void OnGUI()
+  {
+    bool canShowGUI = GUIManager.canShowAllGUI();
+    if (canShowGUI)
+    {
+      GUIStateManager guiStateManager = getGUIStateManager();
+      bool guiEnabled = guiStateManager.isEnabled();
+      if (guiEnabled)
+      {
+        bool reorientationEnabled = REORIENTATION_ENABLED;
+        if (reorientationEnabled)
+          drawGUIWithDeviceOrientation();
+        else
+          createGUI();
+      }
+    }
+  }
+  
+  public override void Update()
+  {
+    GUIStateManager guiStateManager = getGUIStateManager();
+    bool guiEnabled = guiStateManager.isEnabled();
+    if (guiEnabled)
+      updateScrollWindow();
+  }
+  
+  public override void Start()
+  {
+    HorizontalMenu self = this;
+    // Order matters: textures and the helper object are set up first, and sizes must be saved
+    // before showOnlyDefaultParts scales parts to zero.
+    loadGUITextures();
+    initWindowAnimatableObject();
+    saveChangeablePartsSizes();
+    showOnlyDefaultParts();
+    self.updateTabsMenu();
+  }
+  
+  public override void Main()
+  {
+  }
+}

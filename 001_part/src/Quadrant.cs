@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum Quadrant
+{
+	TopLeft,
+	TopRight,
+	BottomLeft,
+	BottomRight
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum TouchDirection
+{
+	LeftToRight,
+	RightToLeft,
+	BottomToTop,
+	TopToBottom
+}
