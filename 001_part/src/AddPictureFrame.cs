@@ -7,7 +7,7 @@ public class AddPictureFrame : BaseGameObjectScript {
     private UnityEngine.GUIStyle noneStyle;
     private UnityEngine.Texture2D img;
     public AddPictureFrame() => noneStyle = new UnityEngine.GUIStyle();
-    public override void OnGUI() {
+    public virtual void OnGUI() {
         if (!GUIManager.canShowAllGUI()) {
             // Only the phone frame is drawn here; the other frame textures are assigned but never
             // chosen by this method.

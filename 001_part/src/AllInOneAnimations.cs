@@ -13,18 +13,18 @@ public class AllInOneAnimations : BasicAnimations {
     /// Next comes in from the right while current leaves to the left; previous is the mirror of
     /// this.
     /// </summary>
-    public override void showNextObjectAndHideCurrent(GameObjectAndStartingPosition nextObj, GameObjectAndStartingPosition currObj) {
+    public virtual void showNextObjectAndHideCurrent(GameObjectAndStartingPosition nextObj, GameObjectAndStartingPosition currObj) {
         AllInOneAnimations self = this;
         self.hideObjectOnLeft(currObj);
         self.showObjectFromRight(nextObj);
     }
-    public override void showPreviousObjectAndHideCurrent(GameObjectAndStartingPosition prevObj, GameObjectAndStartingPosition currObj) {
+    public virtual void showPreviousObjectAndHideCurrent(GameObjectAndStartingPosition prevObj, GameObjectAndStartingPosition currObj) {
         AllInOneAnimations self = this;
         self.hideObjectOnRight(currObj);
         self.showObjectFromLeft(prevObj);
     }
-    public override void setAnimationFollowingWallDirection(bool followingWall) => DragObjectFollowingWallDirection = followingWall;
-    public override void sendCurrentObjectToInitialPosition(GameObjectAndStartingPosition gobj) {
+    public virtual void setAnimationFollowingWallDirection(bool followingWall) => DragObjectFollowingWallDirection = followingWall;
+    public virtual void sendCurrentObjectToInitialPosition(GameObjectAndStartingPosition gobj) {
         UnityEngine.Debug.Log("To initial");
         StartCoroutine_Auto(SmoothMoveTo(gobj.getGameObject(), gobj.getStartingPosition(), ANIMATION_SPEED, currentAnimation));
         UnityEngine.Debug.Log("finished To initial");
@@ -82,5 +82,5 @@ public class AllInOneAnimations : BasicAnimations {
     /// uses the camera's up vector, portrait its right vector, each negated when flipped. Face-up,
     /// face-down or unknown orientations give zero, so objects then slide nowhere.
     /// </summary>
-    public override UnityEngine.Vector3 getCameraRightVector() => OrientationUtils.isLandscapeRight() ? UnityEngine.Camera.mainCamera.transform.up : OrientationUtils.isLandscapeLeft() ? -UnityEngine.Camera.mainCamera.transform.up : OrientationUtils.isPortraitDefault() ? UnityEngine.Camera.mainCamera.transform.right : OrientationUtils.isPortraitUpsideDown() ? -UnityEngine.Camera.mainCamera.transform.right : UnityEngine.Vector3.zero;
+    public virtual UnityEngine.Vector3 getCameraRightVector() => OrientationUtils.isLandscapeRight() ? UnityEngine.Camera.mainCamera.transform.up : OrientationUtils.isLandscapeLeft() ? -UnityEngine.Camera.mainCamera.transform.up : OrientationUtils.isPortraitDefault() ? UnityEngine.Camera.mainCamera.transform.right : OrientationUtils.isPortraitUpsideDown() ? -UnityEngine.Camera.mainCamera.transform.right : UnityEngine.Vector3.zero;
 }

@@ -14,13 +14,13 @@ public class AllInOneAnimations_Prefabs : BasicAnimations
 		private float HIDING_DISPLACEMENT = 6f;
 		
 		
-		public override bool isRunning()
+		public virtual bool isRunning()
 		{
 			return currentAnimation.isRunning;
 		}
 		
 		
-		public override void showNextObjectAndHideCurrent(GameObjectAndStartingPosition nextObj, GameObjectAndStartingPosition currObj)
+		public virtual void showNextObjectAndHideCurrent(GameObjectAndStartingPosition nextObj, GameObjectAndStartingPosition currObj)
 		{
 			// Both coroutines start together and share currentAnimation, so isRunning reflects
 			// whichever one last updated it.
@@ -28,18 +28,18 @@ public class AllInOneAnimations_Prefabs : BasicAnimations
 			showObjectFromRight(nextObj);
 		}
 		
-		public override void showPreviousObjectAndHideCurrent(GameObjectAndStartingPosition prevObj, GameObjectAndStartingPosition currObj)
+		public virtual void showPreviousObjectAndHideCurrent(GameObjectAndStartingPosition prevObj, GameObjectAndStartingPosition currObj)
 		{
 			hideObjectOnRight(currObj);
 			showObjectFromLeft(prevObj);
 		}
 		
-		public override void setAnimationFollowingWallDirection(bool followingWall)
+		public virtual void setAnimationFollowingWallDirection(bool followingWall)
 		{
 			DragObjectFollowingWallDirection = followingWall;
 		}
 		
-		public override void sendCurrentObjectToInitialPosition (GameObjectAndStartingPosition gobj) 
+		public virtual void sendCurrentObjectToInitialPosition (GameObjectAndStartingPosition gobj) 
 		{
 			Debug.Log("To initial");
 			// The coroutine runs on after this call returns, so the second log prints before the
@@ -138,7 +138,7 @@ public class AllInOneAnimations_Prefabs : BasicAnimations
 		//===== OTHER UTILS
 		//==========================
 		
-		public override Vector3 getCameraRightVector()
+		public virtual Vector3 getCameraRightVector()
 		{			
 			// Maps the device orientation to the camera axis that appears horizontal on screen. In
 			// landscape, the camera's up axis is what points right on screen.

@@ -8,7 +8,7 @@ public class AnimateOnTouch : BaseGameObjectScript {
   private int nextAnimationIndex = 0;
 
 
-  public override AnimationClip getNextAnimation() {
+  public virtual AnimationClip getNextAnimation() {
     AnimationClip anim = null;
     if (allAnimations.Length != 0) {
       // Wraps round the clip list; with 3 clips taps play 0, 1, 2, 0, and the modulo also stays
@@ -21,7 +21,7 @@ public class AnimateOnTouch : BaseGameObjectScript {
   }
 
 
-  public override void playNextAnimation() {
+  public virtual void playNextAnimation() {
 
     AnimationClip clip = getNextAnimation();
     if (clip != null) {
@@ -32,7 +32,7 @@ public class AnimateOnTouch : BaseGameObjectScript {
   }
 
 
-  public override void Update() {
+  public virtual void Update() {
 
     if (gameObjectWasTouched())
       playNextAnimation();

@@ -9,7 +9,7 @@ public class GUIModelSelector : BaseGameObjectScript {
 	int totalNumModels = -1;
 	 _T_AllInOne allInOne;
 	
-	public override void OnGUI(){
+	public virtual void OnGUI(){
 		if (canUseTotalNumOfModels()){
 			int elementHeight = 45;
 			// Each button gets 45 pixels, so 4 models need a 180-pixel area.
@@ -28,7 +28,7 @@ public class GUIModelSelector : BaseGameObjectScript {
 		}
 	}
 	
-	public override void Start(){
+	public virtual void Start(){
 		allInOne = getAllInOne();
 		totalNumModels = allInOne.getTotalNumOfModels();
 	}

@@ -184,17 +184,17 @@ public class HorizontalMenu : BaseGameObjectScript
     HorizontalMenuPlugin.refreshButtonsMenuForGameObject(gameObject);
   }
   
-  public override void buttonTouchedInTab(string buttonIndexAndTabIndex)
+  public virtual void buttonTouchedInTab(string buttonIndexAndTabIndex)
   {
     HorizontalMenuPlugin.buttonTouchedInTab(buttonIndexAndTabIndex);
   }
   
-  public override bool iPad()
+  public virtual bool iPad()
   {
     return DeviceInspectorPlugin.isIpad();
   }
   
-  public override bool isTablet()
+  public virtual bool isTablet()
   {
     return DeviceInspectorPlugin.isAndroidTablet();
   }
@@ -203,22 +203,22 @@ public class HorizontalMenu : BaseGameObjectScript
   /// The retina array is indexed with the same index as the 1x array, so both arrays must be the
   /// same length.
   /// </summary>
-  public override Texture2D getMaterialsButtonsTexturesAtIndex(object index)
+  public virtual Texture2D getMaterialsButtonsTexturesAtIndex(object index)
   {
     return (!DeviceInspectorPlugin.isRetinaDevice()) ? materialsButtonsTextures[RuntimeServices.UnboxInt32(index)] : materialsButtons2xTextures[RuntimeServices.UnboxInt32(index)];
   }
   
-  public override Texture2D getPartsButtonsTextures(object index)
+  public virtual Texture2D getPartsButtonsTextures(object index)
   {
     return (!DeviceInspectorPlugin.isRetinaDevice()) ? partsButtonsTextures[RuntimeServices.UnboxInt32(index)] : partsButtons2xTextures[RuntimeServices.UnboxInt32(index)];
   }
   
-  public override bool hasPartsToBeChanged()
+  public virtual bool hasPartsToBeChanged()
   {
     return partsToBeChanged.Length > 0;
   }
   
-  public override void configureHorizontalMenuWindowRect()
+  public virtual void configureHorizontalMenuWindowRect()
   {
     // The scroll strip is as wide as the screen and as tall as the left cap texture; the window is
     // the tab plus that strip.
@@ -250,7 +250,7 @@ public class HorizontalMenu : BaseGameObjectScript
     }
   }
   
-  public override void addMenu()
+  public virtual void addMenu()
   {
     GUI.skin = optionsSkin;
     updateWindowRectAnimated();
@@ -259,7 +259,7 @@ public class HorizontalMenu : BaseGameObjectScript
     GUI.Window(1, windowRect, windowId => DoMenuWindow(), string.Empty, noneStyle);
   }
   
-  public override void DoMenuWindow()
+  public virtual void DoMenuWindow()
   {
     // Draw order sets the layering: the background goes under the buttons and the caps and frame
     // go over them, then the switch and the tab are drawn on top.
@@ -271,7 +271,7 @@ public class HorizontalMenu : BaseGameObjectScript
     addTabButton();
   }
   
-  public override void configureButtonsSize()
+  public virtual void configureButtonsSize()
   {
     // The first materials texture sets the size of every button, so materialsButtonsTextures must
     // not be empty even when parts are shown.
@@ -281,44 +281,44 @@ public class HorizontalMenu : BaseGameObjectScript
     marginBetweenButtons = buttonSize.width / 2f;
   }
   
-  public override void setupBackgroundImage()
+  public virtual void setupBackgroundImage()
   {
     Rect imageRect = new Rect(0, scrollStartingY, menuBackgroundTexture.width, menuBackgroundTexture.height);
     GUI.Box(imageRect, menuBackgroundTexture, noneStyle);
   }
   
-  public override void setupFrontImage()
+  public virtual void setupFrontImage()
   {
     setupFrontLeftImage();
     setupFrontRightImage();
     setupFrontFrameImage();
   }
   
-  public override void setupFrontFrameImage()
+  public virtual void setupFrontFrameImage()
   {
     Rect imageRect = new Rect(menuLeftTexture.width, scrollStartingY, menuFrameTexture.width, menuFrameTexture.height);
     GUI.Box(imageRect, menuFrameTexture, noneStyle);
   }
   
-  public override void setupFrontLeftImage()
+  public virtual void setupFrontLeftImage()
   {
     Rect imageRect = new Rect(0, scrollStartingY, menuLeftTexture.width, menuLeftTexture.height);
     GUI.Box(imageRect, menuLeftTexture, noneStyle);
   }
   
-  public override void setupFrontRightImage()
+  public virtual void setupFrontRightImage()
   {
     // The caps and frame are placed edge to edge: left cap, frame, then right cap.
     Rect imageRect = new Rect((float)(menuLeftTexture.width + menuFrameTexture.width), scrollStartingY, menuRightTexture.width, menuRightTexture.height);
     GUI.Box(imageRect, menuRightTexture, noneStyle);
   }
   
-  public override void toggleMaterialsOrPartsButtons()
+  public virtual void toggleMaterialsOrPartsButtons()
   {
     IS_MATERIALS_MENU = !IS_MATERIALS_MENU;
   }
   
-  public override void addSwitchButton()
+  public virtual void addSwitchButton()
   {
     Texture2D switchTexture = (Texture2D)null;
     // With no changeable parts the switch is drawn but does nothing.
@@ -366,7 +366,7 @@ public class HorizontalMenu : BaseGameObjectScript
     }
   }
   
-  public override void addTabButton()
+  public virtual void addTabButton()
   {
     object tabX = null;
     bool isIPad = iPad();
@@ -392,7 +392,7 @@ public class HorizontalMenu : BaseGameObjectScript
     }
   }
   
-  public override void paintWithMaterial(Material material)
+  public virtual void paintWithMaterial(Material material)
   {
     Renderer[] renderers = partsToBePainted;
     for (int i = 0; i < renderers.Length; ++i)
@@ -402,13 +402,13 @@ public class HorizontalMenu : BaseGameObjectScript
     }
   }
   
-  public override void paintWithMaterialAtIndex(int materialIndex)
+  public virtual void paintWithMaterialAtIndex(int materialIndex)
   {
     Material mat = materialsList[materialIndex];
     paintWithMaterial(mat);
   }
   
-  public override void addScrollableButtons()
+  public virtual void addScrollableButtons()
   {
     bool isMaterialsMenu = IS_MATERIALS_MENU;
     if (isMaterialsMenu)
@@ -420,7 +420,7 @@ public class HorizontalMenu : BaseGameObjectScript
     DoScrollWindow();
   }
   
-  public override void DoScrollWindow()
+  public virtual void DoScrollWindow()
   {
     Vector2 viewSize;
     viewSize = default(Vector2);
@@ -482,7 +482,7 @@ public class HorizontalMenu : BaseGameObjectScript
     GUI.EndScrollView();
   }
   
-  public override void updateScrollWindow()
+  public virtual void updateScrollWindow()
   {
     // Inertia runs only when there is not exactly one touch; two or more fingers never drag the
     // list.
@@ -617,7 +617,7 @@ public class HorizontalMenu : BaseGameObjectScript
     }
   }
   
-  public override bool detectCollision(Touch touch)
+  public virtual bool detectCollision(Touch touch)
   {
     object screenPoint = null;
     RaycastHit hit;
@@ -658,7 +658,7 @@ public class HorizontalMenu : BaseGameObjectScript
     return collided;
   }
   
-  public override void toggleShowingMenu()
+  public virtual void toggleShowingMenu()
   {
     GUIStateManager guiStateManager = getGUIStateManager();
     SHOWING_MENU_GUI = !SHOWING_MENU_GUI;
@@ -678,12 +678,12 @@ public class HorizontalMenu : BaseGameObjectScript
     }
   }
   
-  public override GUIStateManager getGUIStateManager()
+  public virtual GUIStateManager getGUIStateManager()
   {
     return (GUIStateManager)GetComponent(typeof(GUIStateManager));
   }
   
-  public override void slideUpMenu()
+  public virtual void slideUpMenu()
   {
     Debug.Log("slideUp animation");
     currentMenuRect = windowRect;
@@ -714,7 +714,7 @@ public class HorizontalMenu : BaseGameObjectScript
     iTween.MoveTo(windowAnimatable, new Vector3(currentMenuRect.x, currentMenuRect.y, 0), animDuration);
   }
   
-  public override void slideDownMenu()
+  public virtual void slideDownMenu()
   {
     Debug.Log("slideDown animation");
     currentMenuRect = windowRect;
@@ -743,14 +743,14 @@ public class HorizontalMenu : BaseGameObjectScript
     iTween.MoveTo(windowAnimatable, new Vector3(currentMenuRect.x, currentMenuRect.y, 0), animDuration);
   }
   
-  public override void updateWindowRectAnimated()
+  public virtual void updateWindowRectAnimated()
   {
     Vector3 animatedPosition = windowAnimatable.transform.localPosition;
     windowRect.x = animatedPosition.x;
     windowRect.y = animatedPosition.y;
   }
   
-  public override void initWindowAnimatableObject()
+  public virtual void initWindowAnimatableObject()
   {
     windowAnimatable = new GameObject();
     // Start calls this before configureHorizontalMenuWindowRect has set windowRect, so the helper
@@ -758,7 +758,7 @@ public class HorizontalMenu : BaseGameObjectScript
     windowAnimatable.transform.localPosition = new Vector2(windowRect.x, windowRect.y);
   }
   
-  public override void loadGUITextures()
+  public virtual void loadGUITextures()
   {
     Camera mainCamera = Camera.mainCamera;
     guiDeviceImages = (GUIDeviceImages)mainCamera.GetComponent(typeof(GUIDeviceImages));
@@ -772,11 +772,11 @@ public class HorizontalMenu : BaseGameObjectScript
     menuBackgroundTexture = guiDeviceImages.getMenuBackgroundTexture();
   }
   
-  public override void createGUI()
+  public virtual void createGUI()
   {
   }
   
-  public override DeviceOrientation getDeviceOrientation()
+  public virtual DeviceOrientation getDeviceOrientation()
   {
     object orientation = null;
     bool reorientationEnabled = REORIENTATION_ENABLED;
@@ -788,7 +788,7 @@ public class HorizontalMenu : BaseGameObjectScript
     return (DeviceOrientation)orientation;
   }
   
-  public override bool orientationDidChange()
+  public virtual bool orientationDidChange()
   {
     Debug.Log((object)("CURRENT MENU RECT Y: " + currentMenuRect.y));
     // Calls getDeviceOrientation twice, so a change between the two calls is stored as the new
@@ -798,7 +798,7 @@ public class HorizontalMenu : BaseGameObjectScript
     return changed;
   }
   
-  public override object getAngleForOrientation(DeviceOrientation orientation)
+  public virtual object getAngleForOrientation(DeviceOrientation orientation)
   {
     object orientationAngle = null;
     bool isLandscapeLeft = orientation == DeviceOrientation.LandscapeLeft;
@@ -827,7 +827,7 @@ public class HorizontalMenu : BaseGameObjectScript
     return orientationAngle;
   }
   
-  public override void updateMenuOrientation()
+  public virtual void updateMenuOrientation()
   {
     bool needsUpdate = orientationDidChange() && getDeviceOrientation() != DeviceOrientation.Unknown;
     if (needsUpdate)
@@ -878,7 +878,7 @@ public class HorizontalMenu : BaseGameObjectScript
     }
   }
   
-  public override Matrix4x4 rotateGUIMatrix()
+  public virtual Matrix4x4 rotateGUIMatrix()
   {
     // The previous GUI matrix is returned so the caller can put it back after drawing; otherwise
     // the rotation would carry over into other OnGUI code.
@@ -887,12 +887,12 @@ public class HorizontalMenu : BaseGameObjectScript
     return matrixBackup;
   }
   
-  public override void restoreGUIMatrix(Matrix4x4 matrixBackup)
+  public virtual void restoreGUIMatrix(Matrix4x4 matrixBackup)
   {
     GUI.matrix = matrixBackup;
   }
   
-  public override void drawGUIWithDeviceOrientation()
+  public virtual void drawGUIWithDeviceOrientation()
   {
     updateMenuOrientation();
     Matrix4x4 matrixBackup = rotateGUIMatrix();
@@ -900,7 +900,7 @@ public class HorizontalMenu : BaseGameObjectScript
     restoreGUIMatrix(matrixBackup);
   }
   
-  public override void saveChangeablePartsSizes()
+  public virtual void saveChangeablePartsSizes()
   {
     // Must run before any showPart call, because parts are hidden by setting their scale to zero
     // and shown again from this saved scale.
@@ -912,14 +912,14 @@ public class HorizontalMenu : BaseGameObjectScript
     }
   }
   
-  public override void showOnlyDefaultParts()
+  public virtual void showOnlyDefaultParts()
   {
     bool hasParts = partsToBeChanged.Length > 0;
     if (hasParts)
       changeToPart(0);
   }
   
-  public override void changeToPart(int index)
+  public virtual void changeToPart(int index)
   {
     int partIndex = 0;
     GameObject[] parts = partsToBeChanged;
@@ -937,17 +937,17 @@ public class HorizontalMenu : BaseGameObjectScript
     }
   }
   
-  public override void hidePart(GameObject part)
+  public virtual void hidePart(GameObject part)
   {
     part.transform.localScale = Vector3.zero;
   }
   
-  public override void showPart(GameObject part, int index)
+  public virtual void showPart(GameObject part, int index)
   {
     part.transform.localScale = changeablePartsSizes[index];
   }
   
-  public override void OnGUI()
+  public virtual void OnGUI()
   {
     bool canShowGUI = GUIManager.canShowAllGUI();
     if (canShowGUI)
@@ -965,7 +965,7 @@ public class HorizontalMenu : BaseGameObjectScript
     }
   }
   
-  public override void Update()
+  public virtual void Update()
   {
     GUIStateManager guiStateManager = getGUIStateManager();
     bool guiEnabled = guiStateManager.isEnabled();
@@ -973,7 +973,7 @@ public class HorizontalMenu : BaseGameObjectScript
       updateScrollWindow();
   }
   
-  public override void Start()
+  public virtual void Start()
   {
     HorizontalMenu self = this;
     // Order matters: textures and the helper object are set up first, and sizes must be saved
@@ -985,7 +985,7 @@ public class HorizontalMenu : BaseGameObjectScript
     self.updateTabsMenu();
   }
   
-  public override void Main()
+  public virtual void Main()
   {
   }
 }

@@ -144,39 +144,39 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		}
 	}
 	//-----------------------------------------------------------------------------
-	public override void buttonTouchedInTab(String buttonIndexAndTabIndex){
+	public virtual void buttonTouchedInTab(String buttonIndexAndTabIndex){
 		HorizontalMenuPlugin.buttonTouchedInTab(buttonIndexAndTabIndex);
 	}
 	//-----------------------------------------------------------------------------
-	public override bool iPad(){
+	public virtual bool iPad(){
 		return DeviceInspectorPlugin.isIpad();
 	}
 	//-----------------------------------------------------------------------------
-	public override bool isTablet(){
+	public virtual bool isTablet(){
 		return DeviceInspectorPlugin.isAndroidTablet();
 	}
 	//-----------------------------------------------------------------------------
-	public override Texture2D getMaterialsButtonsTexturesAtIndex(System.Object index){
+	public virtual Texture2D getMaterialsButtonsTexturesAtIndex(System.Object index){
 		return (!DeviceInspectorPlugin.isRetinaDevice()) 
 			? materialsButtonsTextures[((int)(index))]
 			: materialsButtons2xTextures[((int)(index))];
 	}
 	//-----------------------------------------------------------------------------
-	public override Texture2D getPartsButtonsTextures(System.Object index){
+	public virtual Texture2D getPartsButtonsTextures(System.Object index){
 		return (!DeviceInspectorPlugin.isRetinaDevice()) 
 			? partsButtonsTextures[((int)(index))]
 				: partsButtons2xTextures[((int)(index))];
 	}
 	//------------------------------------------------------------------------------
-	public override bool hasPartsToBeChanged(){
+	public virtual bool hasPartsToBeChanged(){
 		return partsToBeChanged.getSize()>0;
 	}
 	//------------------------------------------------------------------------------
-	public override bool hasMaterialsToBePainted(){
+	public virtual bool hasMaterialsToBePainted(){
 		return (partsToBePainted.Length>0);
 	}
 	//------------------------------------------------------------------------------
-	public override void configureHorizontalMenuWindowRect(){
+	public virtual void configureHorizontalMenuWindowRect(){
 		scrollSize = new Rect( 0, 0, Screen.width, menuLeftTexture.height*imgScaleFactor);
 		
 		tabHeight = menuTabTexture.height*imgScaleFactor;
@@ -217,14 +217,14 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		
 	}
 	//------------------------------------------------------------------------------
-	public override void addMenu(){
+	public virtual void addMenu(){
 		
 		GUI.skin = optionsSkin;
 		updateWindowRectAnimated();
 		GUI.Window (1, windowRect, windowId => DoMenuWindow(), "",noneStyle);
 	}
 	//------------------------------------------------------------------------------
-	public override void DoMenuWindow(){
+	public virtual void DoMenuWindow(){
 		configureButtonsSize();
 		
 		setupBackgroundImage();
@@ -236,7 +236,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		addTabButton();
 	}
 	//------------------------------------------------------------------------------
-	public override void configureButtonsSize(){
+	public virtual void configureButtonsSize(){
 		Texture2D firstButtonTexture = null;
 		
 		if(IS_MATERIALS_MENU){
@@ -251,40 +251,40 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		marginBetweenButtons = (buttonSize.width*imgScaleFactor) / 2;
 	}
 	//------------------------------------------------------------------------------
-	public override void setupBackgroundImage(){
+	public virtual void setupBackgroundImage(){
 		Rect bgRect=new Rect(0,scrollStartingY,menuBackgroundTexture.width*imgScaleFactor,menuBackgroundTexture.height*imgScaleFactor);
 		GUI.Box(bgRect, menuBackgroundTexture, noneStyle );
 	}
 	//------------------------------------------------------------------------------
-	public override void setupFrontImage(){
+	public virtual void setupFrontImage(){
 		setupFrontLeftImage ();
 		setupFrontRightImage ();
 		setupFrontFrameImage ();
 	}
 	//------------------------------------------------------------------------------
-	public override void setupFrontFrameImage(){
+	public virtual void setupFrontFrameImage(){
 
 		Rect frameRect=new Rect((float)menuLeftTexture.width*imgScaleFactor,scrollStartingY,(float)menuFrameTexture.width*imgScaleFactor,(float)menuFrameTexture.height*imgScaleFactor);
 		GUI.Box(frameRect, menuFrameTexture , noneStyle );
 	}
 	//------------------------------------------------------------------------------
-	public override void setupFrontLeftImage(){
+	public virtual void setupFrontLeftImage(){
 		Rect leftRect=new Rect(0,scrollStartingY,menuLeftTexture.width*imgScaleFactor,menuLeftTexture.height*imgScaleFactor);
 		GUI.Box(leftRect, menuLeftTexture , noneStyle );
 	}
 	//------------------------------------------------------------------------------
-	public override void setupFrontRightImage(){
+	public virtual void setupFrontRightImage(){
 
 		Rect rightRect=new Rect((float)menuLeftTexture.width*imgScaleFactor+(float)menuFrameTexture.width*imgScaleFactor,scrollStartingY,(float)menuRightTexture.width*imgScaleFactor,(float)menuRightTexture.height*imgScaleFactor);
 		GUI.Box(rightRect, menuRightTexture , noneStyle );
 	}
 	//------------------------------------------------------------------------------
-	public override void toggleMaterialsOrPartsButtons(){
+	public virtual void toggleMaterialsOrPartsButtons(){
 		//switch materials or parts buttons
 		IS_MATERIALS_MENU = !IS_MATERIALS_MENU;
 	}
 	//------------------------------------------------------------------------------
-	public override void addSwitchButton(){
+	public virtual void addSwitchButton(){
 		Texture2D switchTexture;
 		
 		if(hasPartsToBeChanged() && hasMaterialsToBePainted()){
@@ -342,7 +342,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		
 	}
 	//------------------------------------------------------------------------------
-	public override void addTabButton(){
+	public virtual void addTabButton(){
 		Rect tabRect;
 		float xPos;
 		if(iPad()){
@@ -369,7 +369,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		
 	}
 	//------------------------------------------------------------------------------
-	public override void paintWithMaterialAtIndex(int materialIndex){
+	public virtual void paintWithMaterialAtIndex(int materialIndex){
 		DLog.l("paintWithMaterialAtIndex START", MethodInfo.GetCurrentMethod(), DLOG_ON);
 		HorizontalMenuMatrix scriptInstance = this;
 		Material paintingMaterial = null;
@@ -405,7 +405,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		
 	}
 	//------------------------------------------------------------------------------
-	public override void addScrollableButtons(){
+	public virtual void addScrollableButtons(){
 
 		if(IS_MATERIALS_MENU){
 			numRows = materialsButtonsTextures.Length;
@@ -421,7 +421,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		
 	}
 	//------------------------------------------------------------------------------
-	public override void DoScrollWindow(){
+	public virtual void DoScrollWindow(){
 		float retinaScaleFactor = 1.0f;
 		if(DeviceInspectorPlugin.isRetinaDevice()) retinaScaleFactor = 2.0f;
 
@@ -493,7 +493,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		GUI.EndScrollView();
 	}
 	//------------------------------------------------------------------------------
-	public override void updateScrollWindow(){
+	public virtual void updateScrollWindow(){
 		
 		if (Input.touchCount != 1) {
 			
@@ -637,7 +637,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		}
 	}
 	//------------------------------------------------------------------------------
-	public override bool detectCollision(Touch touch){
+	public virtual bool detectCollision(Touch touch){
 		Vector3? touchPosition = null;
 		RaycastHit hit = new RaycastHit();
 		Ray ray = new Ray();
@@ -662,7 +662,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		return collided;
 	}
 	//------------------------------------------------------------------------------
-	public override void toggleShowingMenu(){
+	public virtual void toggleShowingMenu(){
 		GUIStateManager shellGUIManager = getGUIStateManager();
 		SHOWING_MENU_GUI = !SHOWING_MENU_GUI;
 		if(SHOWING_MENU_GUI ){
@@ -677,11 +677,11 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		
 	}
 	//------------------------------------------------------------------------------
-	public override GUIStateManager getGUIStateManager(){
+	public virtual GUIStateManager getGUIStateManager(){
 		return (GUIStateManager)GetComponent(typeof(GUIStateManager));
 	}
 	//------------------------------------------------------------------------------
-	public override void slideUpMenu(){
+	public virtual void slideUpMenu(){
 		Debug.Log("slideUp animation");
 		
 		currentMenuRect = windowRect;
@@ -707,7 +707,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		iTween.MoveTo(windowAnimatable, new Vector3(currentMenuRect.x,currentMenuRect.y,0), animDuration);
 	}
 	//------------------------------------------------------------------------------
-	public override void slideDownMenu(){
+	public virtual void slideDownMenu(){
 		Debug.Log("slideDown animation");
 		
 		currentMenuRect = windowRect;
@@ -733,20 +733,20 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		iTween.MoveTo(windowAnimatable, new Vector3(currentMenuRect.x,currentMenuRect.y,0), animDuration);
 	}
 	//------------------------------------------------------------------------------
-	public override void updateWindowRectAnimated(){
+	public virtual void updateWindowRectAnimated(){
 		Vector3 point = windowAnimatable.transform.localPosition;
 		windowRect.x = point.x;
 		windowRect.y = point.y;
 		
 	}
 	//------------------------------------------------------------------------------
-	public override void initWindowAnimatableObject(){
+	public virtual void initWindowAnimatableObject(){
 		windowAnimatable = new GameObject();
 
 		windowAnimatable.transform.localPosition = new Vector2(windowRect.x, windowRect.y);
 	}
 	//------------------------------------------------------------------------------
-	public override void loadGUITextures(){
+	public virtual void loadGUITextures(){
 		guiDeviceImages = (GUIDeviceImages) Camera.mainCamera.GetComponent (typeof(GUIDeviceImages));
 		
 		menuLeftTexture 		= guiDeviceImages.getMenuLeftTexture();
@@ -771,7 +771,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	/// If there is nothing to paint, the parts list is shown instead so the strip is never built
 	/// from an empty materials list.
 	/// </summary>
-	public override void createGUI(){
+	public virtual void createGUI(){
 		if(CreateGuiWithUnity){
 			if(!hasMaterialsToBePainted())
 				IS_MATERIALS_MENU=false;
@@ -779,7 +779,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		}
 	}
 	//orientation
-	public override DeviceOrientation getDeviceOrientation(){
+	public virtual DeviceOrientation getDeviceOrientation(){
 		System.Object deviceOrientation = null;
 		if(REORIENTATION_ENABLED)
 			deviceOrientation = Input.deviceOrientation;
@@ -787,12 +787,12 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 			deviceOrientation = DeviceOrientation.Portrait;
 		return (DeviceOrientation) deviceOrientation;
 	}
-	public override bool orientationDidChange(){
+	public virtual bool orientationDidChange(){
 		bool orientationChanged = (lastOrientation != getDeviceOrientation());
 		lastOrientation = getDeviceOrientation ();
 		return orientationChanged;
 	}
-	public override System.Object getAngleForOrientation(DeviceOrientation orientation){
+	public virtual System.Object getAngleForOrientation(DeviceOrientation orientation){
 		System.Object angleReturn = null;
 		if(orientation == DeviceOrientation.Portrait){
 			angleReturn = 0;
@@ -823,7 +823,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	/// GUI around. customOffsetSkin pushes the window off screen by its strip height when the menu
 	/// is hidden.
 	/// </summary>
-	public override void updateMenuOrientation(){
+	public virtual void updateMenuOrientation(){
 		if(orientationDidChange() && getDeviceOrientation() != DeviceOrientation.Unknown){
 			
 			size.x = scrollSize.width;
@@ -861,19 +861,19 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 			pivot = new Vector2(rect.xMin + rect.width * 0.5f, rect.yMin + rect.height * 0.5f);
 		}
 	}
-	public override Matrix4x4 rotateGUIMatrix(){
+	public virtual Matrix4x4 rotateGUIMatrix(){
 		Matrix4x4 matrixBackup = GUI.matrix;
 		GUIUtility.RotateAroundPivot(angle, pivot);
 		return matrixBackup;
 	}
-	public override void restoreGUIMatrix(Matrix4x4 matrixBackup){
+	public virtual void restoreGUIMatrix(Matrix4x4 matrixBackup){
 		GUI.matrix = matrixBackup;
 	}
 	/// <summary>
 	/// The GUI matrix is saved before rotating and restored after drawing so the rotation does not
 	/// leak into other OnGUI drawing.
 	/// </summary>
-	public override void drawGUIWithDeviceOrientation(){
+	public virtual void drawGUIWithDeviceOrientation(){
 		updateMenuOrientation();
 		
 		Matrix4x4 matrixBackup = rotateGUIMatrix ();
@@ -888,7 +888,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	/// showPart can restore it after hidePart has set it to zero. Must run before any part is
 	/// hidden.
 	/// </summary>
-	public override void saveChangeablePartsSizes(){
+	public virtual void saveChangeablePartsSizes(){
 		int matrixSize = partsToBeChanged.getSize();
 		int sizeArray = 0;
 		DLog.l("partsMatrixSize "+matrixSize, MethodInfo.GetCurrentMethod(), DLOG_ON);
@@ -912,7 +912,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	/// <summary>
 	/// Row 0 is treated as the default part set; with no rows nothing is changed.
 	/// </summary>
-	public override void showOnlyDefaultParts(){
+	public virtual void showOnlyDefaultParts(){
 		if(partsToBeChanged.getSize()>0)
 			changeToPart(0);
 	}
@@ -920,7 +920,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	/// Exactly one row of partsToBeChanged stays visible: the one at index; every other row is
 	/// scaled to zero. index must be a valid row or Matrix[index] throws.
 	/// </summary>
-	public override void changeToPart(int index){
+	public virtual void changeToPart(int index){
 
 		GameObjectRow gor = partsToBeChanged.Matrix[index];
 
@@ -938,7 +938,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	/// Parts are hidden by scaling to zero rather than deactivating, so their saved scale is the
 	/// only way back to the original size.
 	/// </summary>
-	public override void hidePart(GameObjectRow vpart){
+	public virtual void hidePart(GameObjectRow vpart){
 		GameObject p = null;
 		for(int i=0; i<vpart.getSize(); i++){
 			p = vpart.GameObjectArray[i];
@@ -949,7 +949,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	/// Restores each object in the row to the scale saved for the same row index; the saved row
 	/// must have at least as many entries as vpart.
 	/// </summary>
-	public override void showPart(GameObjectRow vpart, int index){
+	public virtual void showPart(GameObjectRow vpart, int index){
 		int count = 0;
 		GameObject p = null;
 		for(int i=0; i<vpart.getSize(); i++){
@@ -982,7 +982,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	/// GUI drawing requires both the global GUIManager switch and this object's GUI state manager
 	/// to be enabled; Update checks only the latter.
 	/// </summary>
-	public override void OnGUI(){
+	public virtual void OnGUI(){
 		if(GUIManager.canShowAllGUI()){
 			GUIStateManager gsManager = getGUIStateManager();
 			bool guiStateEnabled = gsManager.isEnabled();
@@ -994,7 +994,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 			}
 		}
 	}
-	public override void Update(){
+	public virtual void Update(){
 		GUIStateManager gsManager = getGUIStateManager();
 		bool guiStateEnabled = gsManager.isEnabled();
 		if(guiStateEnabled){
@@ -1008,7 +1008,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	/// saved before showOnlyDefaultParts zeroes the hidden ones, otherwise the saved sizes would be
 	/// zero.
 	/// </summary>
-	public override void Start(){
+	public virtual void Start(){
 		HorizontalMenuMatrix scriptInstance = this;
 		scriptInstance.loadGUITextures();
 		scriptInstance.configureHorizontalMenuWindowRect();

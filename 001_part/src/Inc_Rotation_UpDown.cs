@@ -28,7 +28,7 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 	public int globalMoveY;
 	
 	//we are not detecting device movement: we are detecting touch gestures to change object rotation
-	override public void detectTouchEvents () {
+	virtual public void detectTouchEvents () {
 
 		//If one touch on screen
 		if (Input.touchCount == 1) {
@@ -71,7 +71,7 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 	}
 
 	
-	override public void moveAction(GameObject obj, Touch touch, bool end){
+	virtual public void moveAction(GameObject obj, Touch touch, bool end){
 		//check which device orientation is being used
 		DeviceOrientation deviceOrientation = Input.deviceOrientation;
 		
@@ -185,7 +185,7 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 		}		
 	}
 	
-	override public TouchDirection detectMoveDirection(Touch touch){
+	virtual public TouchDirection detectMoveDirection(Touch touch){
 		float deltaMoveX;
 		float deltaMoveY;
 		
@@ -208,7 +208,7 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 		return getTouchDirection();
 	}
 	
-	override public TouchDirection getTouchDirection(){
+	virtual public TouchDirection getTouchDirection(){
 
 		//check if left/right or top/bottom
 		bool isLeftRight = Mathf.Abs(globalMoveX) > Mathf.Abs(globalMoveY);
@@ -263,7 +263,7 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 		}
 	}
 	
-	override public Quadrant detectQuadrantTouched(Touch touch){
+	virtual public Quadrant detectQuadrantTouched(Touch touch){
 		
 		//where is the model located?
 		float modelCenterX = Camera.main.WorldToScreenPoint(transform.position).x;
@@ -308,12 +308,12 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 		}
 	}
 	
-	override public void resetMoveIndicators(){
+	virtual public void resetMoveIndicators(){
 		globalMoveX = 0;
 		globalMoveY = 0;
 	}
 	
-	override public ActionToDo getRotation_UpAndDown(TouchDirection touchDirection, Quadrant quadrant)
+	virtual public ActionToDo getRotation_UpAndDown(TouchDirection touchDirection, Quadrant quadrant)
 	{
 		ActionToDo toDo = default(ActionToDo);
 		
@@ -375,9 +375,9 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 		return toDo;
 	}
 	
-	public override void Update(){
+	public virtual void Update(){
 		detectTouchEvents ();	
 	}
 	
-	public override void Main(){}
+	public virtual void Main(){}
 }

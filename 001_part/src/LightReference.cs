@@ -19,7 +19,7 @@ public class LightReference : BaseGameObjectScript {
     private bool isIphone;
     
     //this method is here because the hudCamera is being shown when using rVuforia. We only want to show the foto when using GlobalCamera
-    override public void hiddingAnimationDidStart(){
+    virtual public void hiddingAnimationDidStart(){
         // Set when hiding starts so OnGUI stops drawing the reference before the object
         // disappears.
         currentGameObjectWillHide = true;
@@ -37,7 +37,7 @@ public class LightReference : BaseGameObjectScript {
             disableScript();
     }
     
-    override public void addLightReferenceImage(){
+    virtual public void addLightReferenceImage(){
         //background image
         Rect bgRect = new Rect(LEFT_MARGIN, 0, currentBg.width + LEFT_MARGIN, currentBg.height);
         GUI.Box (bgRect, currentBg, noneStyle);
@@ -49,7 +49,7 @@ public class LightReference : BaseGameObjectScript {
         }
     }
     
-    override public void setupCurrentReference(){
+    virtual public void setupCurrentReference(){
         if (DeviceInspectorPlugin.isRetinaDevice()){
             currentReference = reference2x;
             currentBg = bgReference2x;
@@ -61,7 +61,7 @@ public class LightReference : BaseGameObjectScript {
 
     }
     
-    override public void configImageMarginsIfRetina(){
+    virtual public void configImageMarginsIfRetina(){
         if (DeviceInspectorPlugin.isRetinaDevice()){
             // Margins double on retina; Start calls this once, and a second call would quadruple
             // them.
@@ -70,13 +70,13 @@ public class LightReference : BaseGameObjectScript {
         }
     }
     
-    public override void OnGUI(){
+    public virtual void OnGUI(){
         // Skipped on iPhone, while the global GUI is hidden, or once hiding has begun.
         if (!isIphone && GUIManager.canShowAllGUI() && !currentGameObjectWillHide)
             addLightReferenceImage();
     }
     
-    public override void Start(){
+    public virtual void Start(){
         configImageMarginsIfRetina();
         // currentBg must be set here before OnGUI draws, since addLightReferenceImage reads its
         // size unchecked.
@@ -84,5 +84,5 @@ public class LightReference : BaseGameObjectScript {
         isIphone = DeviceInspectorPlugin.isIphone();
     }
     
-    public override void Main(){}
+    public virtual void Main(){}
 }

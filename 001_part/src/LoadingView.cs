@@ -27,12 +27,12 @@ public class LoadingView : BaseGameObjectScript {
 	private bool allItemsWereLoaded = false;
 	private float BAR_BOTTOM_MARGIN = 40;
 	
-	override public void Start(){
+	virtual public void Start(){
 		setupLoadingViewImages();
 		setupBarBottomMarginForRetina();		
 	}
 	
-	override public void OnGUI(){
+	virtual public void OnGUI(){
 		GUI.DrawTexture(new Rect(0, 0, backgroundImg.width, backgroundImg.height), backgroundImg);
 		
 		if (ShowProgressBar){
@@ -51,7 +51,7 @@ public class LoadingView : BaseGameObjectScript {
 		}
 	}
 	
-	override public void Update(){
+	virtual public void Update(){
 		if (!allItemsWereLoaded){
 			updateProgress();
 			// Progress is refreshed before the completion check so the last frame draws a full
@@ -60,19 +60,19 @@ public class LoadingView : BaseGameObjectScript {
 		}
 	}
 
-	override public void addElementsToTotal(int newElemsToLoad){
+	virtual public void addElementsToTotal(int newElemsToLoad){
 		totalNumOfElems += newElemsToLoad;
 	}
 		
-	override public void addOneElemToTotal(){
+	virtual public void addOneElemToTotal(){
 		totalNumOfElems++;
 	}
 	
-	override public void oneElementDidLoad(){
+	virtual public void oneElementDidLoad(){
 		loadedElems++;
 	}
 	
-	override public void restartLoadingView(){
+	virtual public void restartLoadingView(){
 		enableScript();
 		progress = 0;
 		totalNumOfElems = 0;
@@ -100,14 +100,14 @@ public class LoadingView : BaseGameObjectScript {
 		disableScript();
 	}
 	
-	override public void AssetBundleWillLoad(){
+	virtual public void AssetBundleWillLoad(){
 		Debug.Log("AssetBundleWillLoad is called");
 		// Each bundle adds to the total when it starts and to loaded when done, keeping the two
 		// counts paired.
 		addOneElemToTotal();
 	}
 	
-	override public void AssetBundleDidLoad(){
+	virtual public void AssetBundleDidLoad(){
 		Debug.Log("AssetBundleDidLoad is called");
 		oneElementDidLoad();
 	}

@@ -10,12 +10,12 @@ public class LoopAnimationPlayer : BaseGameObjectScript{
 	//needed for iPhone5 -> the skinned mesh won't disappear by itself, we need to disable the skinned mesh manually
 	public SkinnedMeshRenderer SkinnedMesh; 
 	
-	override public void hidePlayButton(){
+	virtual public void hidePlayButton(){
 		if (PlayButtonObject != null)
 			PlayButtonObject.SetActiveRecursively(false);
 	}
 	
-	override public void playFullAnimation(){
+	virtual public void playFullAnimation(){
 
 		showAnimationGameObjects();
 		
@@ -39,13 +39,13 @@ public class LoopAnimationPlayer : BaseGameObjectScript{
 		Debug.Log("Video started -> " + gameObject);
 	}
 	
-	override public void stopAllAnimations(){
+	virtual public void stopAllAnimations(){
 		Animation anim = (Animation) GetComponent(typeof(Animation));
 		anim.Stop();
 	}
 	
 	//check what object was touched
-	override public bool detectTargetObjectTouched(){
+	virtual public bool detectTargetObjectTouched(){
 		bool isTheObjectTouched = false;
 		
 		// Assumes PlayButtonObject is assigned; only an ended touch whose ray hits the button
@@ -74,7 +74,7 @@ public class LoopAnimationPlayer : BaseGameObjectScript{
 		return isTheObjectTouched;
 	}
 	
-	public override void Start(){
+	public virtual void Start(){
 		Debug.Log("Skinned Mesh is: "+SkinnedMesh);
 
 		// Animation meshes stay hidden until playback starts.
@@ -89,7 +89,7 @@ public class LoopAnimationPlayer : BaseGameObjectScript{
 	}
 	
 	//we check in each frame if the target object was touched
-	public override void Update(){
+	public virtual void Update(){
 		if (!StartPlayingAutomaticallyAfterMarkerFound)
 			if (!animationAlreadyStarted)
 				if (detectTargetObjectTouched()){
@@ -99,13 +99,13 @@ public class LoopAnimationPlayer : BaseGameObjectScript{
 	}
 	
 	//starts the script again
-	public override void restartScript(){
+	public virtual void restartScript(){
 		// Already-started animations are left visible on restart.
 		if (!animationAlreadyStarted)
 			hideAnimationGameObjects();
 	}
 	
-	override public void showAnimationGameObjects(){
+	virtual public void showAnimationGameObjects(){
 		//the skinned mesh will be shown again only if it is assigned in Unity Inspector
 		if (SkinnedMesh != null)
 			SkinnedMesh.enabled = true;
@@ -115,12 +115,12 @@ public class LoopAnimationPlayer : BaseGameObjectScript{
 	}
 	
 	//needs to be called by each script that acts over the gameobject that shows the animation
-	override public void hideAnimationGameObjects(){
+	virtual public void hideAnimationGameObjects(){
 		//force all animation gameobject children to hide
 		enableRendererInObject(false);
 	}
 	
-	override public void enableRendererInObject(bool skinIsEnabled){
+	virtual public void enableRendererInObject(bool skinIsEnabled){
 		//force all animation gameobject children to show or hide
 		Component[] componentsChildren = GetComponentsInChildren(typeof(SkinnedMeshRenderer));
 		// Toggles every skinned renderer under this object, including SkinnedMesh if it is a
@@ -129,6 +129,6 @@ public class LoopAnimationPlayer : BaseGameObjectScript{
 			componentChild.enabled = skinIsEnabled;
 	}
 
-	public override void Main(){}
+	public virtual void Main(){}
 
 }

@@ -7,7 +7,7 @@ public class MultiMarkerScene : BaseGameObjectScript
 	
 	private bool DLOG_ON = false;
 	
-	public override void Update ()
+	public virtual void Update ()
 	{
 	}
 	
@@ -16,7 +16,7 @@ public class MultiMarkerScene : BaseGameObjectScript
 	
 	
 	// Use this for initialization
-	public override void Start ()
+	public virtual void Start ()
 	{
 	}
 	
@@ -24,7 +24,7 @@ public class MultiMarkerScene : BaseGameObjectScript
 	/// Shows the scene, reparents it under this marker, and only then broadcasts, so receivers see
 	/// it attached and visible.
 	/// </summary>
-	public override void onMarkerFound()
+	public virtual void onMarkerFound()
 	{
 		DLog.l( "[TEST PROVA] " +
 					"MultiMarkerScene onMarkerFound "+
@@ -46,7 +46,7 @@ public class MultiMarkerScene : BaseGameObjectScript
 		SceneGameObject.BroadcastMessage( "enableScript", null, SendMessageOptions.DontRequireReceiver );
 	}
 	
-	public override void onMarkerLost() 
+	public virtual void onMarkerLost() 
 	{
 		DLog.l( "[TEST PROVA] MultiMarkerScene onMarkerLost", MethodInfo.GetCurrentMethod(), DLOG_ON );
 		DLog.l( "[TEST PROVA] MultiMarkerScene onMarkerLost  - " + gameObject.transform, MethodInfo.GetCurrentMethod(), DLOG_ON );

@@ -25,7 +25,7 @@ public class PinchZoom : BaseGameObjectScript
 	
 	private bool DLOG_ON = false;
 
-	public override void setObjectIsZooming( bool isZooming )
+	public virtual void setObjectIsZooming( bool isZooming )
 	{
 		GUIStateManager gUIStateManager = (GUIStateManager)GetComponent( typeof( GUIStateManager ) );
 		gUIStateManager.isZooming = isZooming;
@@ -33,7 +33,7 @@ public class PinchZoom : BaseGameObjectScript
 
 	
 	
-	public override void detectPinchZoom ()
+	public virtual void detectPinchZoom ()
 	{
 		if(Input.touchCount == 2)
 		{
@@ -88,7 +88,7 @@ public class PinchZoom : BaseGameObjectScript
 	}
 	
 	//Execute the pinch-zoom.
-	public override void pinch(float f0f1Dist, float pinchDelta)
+	public virtual void pinch(float f0f1Dist, float pinchDelta)
 	{
 		Vector3 currentScaleVector = transform.localScale;
 		
@@ -126,7 +126,7 @@ public class PinchZoom : BaseGameObjectScript
 	/// <summary>
 	/// True when any component of v exceeds the matching component of limit.
 	/// </summary>
-	public override bool vectorIsOverLimit( Vector3 v, Vector3 limit )
+	public virtual bool vectorIsOverLimit( Vector3 v, Vector3 limit )
 	{
 		Vector3 result = limit - v;
 		bool isOverLimit = ( result.x < 0 );
@@ -138,7 +138,7 @@ public class PinchZoom : BaseGameObjectScript
 	/// <summary>
 	/// True when any component of v is below limit.
 	/// </summary>
-	public override bool vectorIsUnderLimit( Vector3 v, Vector3 limit )
+	public virtual bool vectorIsUnderLimit( Vector3 v, Vector3 limit )
 	{
 		Vector3 result = v - limit;
 		bool isOverLimit = ( result.x < 0 );
@@ -147,7 +147,7 @@ public class PinchZoom : BaseGameObjectScript
 		return isOverLimit;	
 	}
 	
-	public override void Start ()
+	public virtual void Start ()
 	{
 		startingScale = transform.localScale;
 		// Zoom is bounded to half and double the scale the object had at Start.
@@ -155,7 +155,7 @@ public class PinchZoom : BaseGameObjectScript
 		maxScale = startingScale*2.0f;
 	}
 	
-	public override void Update ()
+	public virtual void Update ()
 	{
 		if(pinchZoomAllowed()){
 			detectPinchZoom();

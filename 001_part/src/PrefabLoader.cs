@@ -8,7 +8,7 @@ public class PrefabLoader : BaseGameObjectScript
 	private GameObject instance;
 	
 	// Use this for initialization
-	public override void Start ()
+	public virtual void Start ()
 	{
 		
 	}
@@ -28,7 +28,7 @@ public class PrefabLoader : BaseGameObjectScript
 		Destroy( instance );
 	}
 	
-	public override void Main ()
+	public virtual void Main ()
 	{
 	
 	}

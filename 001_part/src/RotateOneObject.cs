@@ -19,7 +19,7 @@ public class RotateOneObject : BaseGameObjectScript
 	/// Splits the screen at the object's projected screen position; in portrait the axes are
 	/// swapped because touch coordinates follow the landscape screen.
 	/// </summary>
-	public override Quadrant detectQuadrantTouched( Touch touch )
+	public virtual Quadrant detectQuadrantTouched( Touch touch )
 	{
 		float X_ORIGIN = Camera.main.WorldToScreenPoint(transform.position).x;
 		float Y_ORIGIN = Camera.main.WorldToScreenPoint(transform.position).y;
@@ -72,7 +72,7 @@ public class RotateOneObject : BaseGameObjectScript
 		}
 	}
 	
-	public override TouchDirection detectTouchDirection( Touch touch )
+	public virtual TouchDirection detectTouchDirection( Touch touch )
 	{
 		float absDeltaX;
 		float absDeltaY;
@@ -110,7 +110,7 @@ public class RotateOneObject : BaseGameObjectScript
 	/// Combines the touch quadrant and swipe direction into a left or right turn, then flips it for
 	/// PortraitUpsideDown and LandscapeRight, where the screen axes are reversed.
 	/// </summary>
-	public override RotationDirection  rotationWithQuadrantAndDirection( Quadrant quadrant, TouchDirection touchDirection )
+	public virtual RotationDirection  rotationWithQuadrantAndDirection( Quadrant quadrant, TouchDirection touchDirection )
 	{
 		RotationDirection rotationDirection;
 		if( quadrant == Quadrant.TopLeft ){
@@ -163,7 +163,7 @@ public class RotateOneObject : BaseGameObjectScript
 	}
 	
 	//execute the rotation over the object
-	public override void rotateObject( GameObject obj, Touch touch )
+	public virtual void rotateObject( GameObject obj, Touch touch )
 	{
 		// Face-up, face-down and unknown orientations keep the last known one, so the quadrant
 		// logic always has a valid orientation.
@@ -245,7 +245,7 @@ public class RotateOneObject : BaseGameObjectScript
 		
 	}
 	
-	public override void detectTouchEvents()
+	public virtual void detectTouchEvents()
 	{
 		if( Input.touchCount == 1 ){
 			Touch touch = Input.touches[0];
@@ -273,16 +273,16 @@ public class RotateOneObject : BaseGameObjectScript
 		}
 	}
 	
-	public override void setObjectIsRotating( bool isRotating )
+	public virtual void setObjectIsRotating( bool isRotating )
 	{
 		GUIStateManager gUIStateManager = (GUIStateManager)GetComponent( typeof( GUIStateManager ) );
 		gUIStateManager.isRotating = isRotating;
 	}
 	
-	public override void Update ()
+	public virtual void Update ()
 	{
 		detectTouchEvents();
 	}
 
-	public override void Main () {}
+	public virtual void Main () {}
 }

@@ -26,7 +26,7 @@ public class ScreenshotWithPicture : BaseGameObjectScript
   /// Draws only while GUIManager.canShowAllGUI() is false, so the overlay shows when the rest of
   /// the GUI is hidden.
   /// </summary>
-  public override void OnGUI (){
+  public virtual void OnGUI (){
    	if (GUIManager.canShowAllGUI() == false){
 	   	Texture2D image = getImagePlatformDependent();
 	   	Rect buttonRect = getRectForSelectedAlign(image);

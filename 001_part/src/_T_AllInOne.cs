@@ -44,37 +44,37 @@ public class _T_AllInOne : BaseGameObjectScript {
 	private int indexObjectShown = 0;
 	private Vector3 [] objectsStartingPosition;
 		
-	public override void AssetBundlesManagerDidLoad (string bundleName)
+	public virtual void AssetBundlesManagerDidLoad (string bundleName)
 	{
 		Debug.Log("Called AssetBundlesManagerDidLoad from AllInOne");
 		allInOneWindow.assetBundleFinishedLoading(bundleName);
 	}
 	
-	public override bool hasNext()
+	public virtual bool hasNext()
 	{
 		return allInOneWindow.hasNext();
 	}
 
-	public override bool hasPrevious()
+	public virtual bool hasPrevious()
 	{
 		return allInOneWindow.hasPrevious();
 	}
 	
-	public override void showCurrentObject()
+	public virtual void showCurrentObject()
 	{	
 		Debug.Log("showCurrentObject in _T_AllInOne is called");
 		if(allInOneWindow != null)
 				allInOneWindow.showCurrentObject();
 	}
 	
-	public override void hideCurrentObject()
+	public virtual void hideCurrentObject()
 	{
 		Debug.Log("hideCurrentObject in _T_AllInOne is called");
 		if(allInOneWindow != null)
 		allInOneWindow.hideCurrentObject();
 	}
 	
-	public override void showObjectWhenButton (int index)
+	public virtual void showObjectWhenButton (int index)
 	{
 		Debug.Log("showObjectWhenButton -> " + index);
 		
@@ -87,7 +87,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 		}
 	}
 	
-	public override int getTotalNumOfModels()
+	public virtual int getTotalNumOfModels()
 	{
 		// -1 means the window is not initialized yet.
 		int model = -1;
@@ -97,7 +97,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 		return model;
 	}
 	
-	public override string[] getAllModelsNames()
+	public virtual string[] getAllModelsNames()
 	{
 		string[] arr = null;
 		if(allInOneWindow != null)
@@ -106,21 +106,21 @@ public class _T_AllInOne : BaseGameObjectScript {
 		return arr;
 	}
 
-	public override void CustomStart()
+	public virtual void CustomStart()
 	{		
 		if(!windowAlreadyInitialized)
 			initAllInOneWindow();
 	}
 	
-	public override void Start(){}
+	public virtual void Start(){}
 	
-	public override void Update()
+	public virtual void Update()
 	{	
 		if(AllowTouchDragging)
 					detectTouchEvents();
 	}
 	
-	public override void DragEnded()
+	public virtual void DragEnded()
 	{		
 		bool isGesture = false;
 		if(isNextObjectGesture())
@@ -134,7 +134,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 			allInOneWindow.sendCurrentObjectToInitialPosition();
 	}
 	
-	public override void Drag()
+	public virtual void Drag()
 	{
 		var current = allInOneWindow.getCurrentObject();
 		var transformCurrent  = current.transform;
@@ -208,7 +208,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 		CustomStart();
 	}
 	
-	public override bool isNextObjectGesture ()
+	public virtual bool isNextObjectGesture ()
 	{
 		bool gesture = false;
 		// The swipe direction that means "next" is reversed when the device orientation is not
@@ -221,7 +221,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 		return gesture;
 	}
 	
-	public override bool isPreviousObjectGesture()
+	public virtual bool isPreviousObjectGesture()
 	{
 		bool gesture = false;
 		if (OrientationUtils.isPositiveOrientation()) 
@@ -232,7 +232,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 		return gesture;
 	}
 	
-	public override void updateLastOrientation()
+	public virtual void updateLastOrientation()
 	{
 		DeviceOrientation orientation = Input.deviceOrientation;
 		// Face-up, face-down and unknown orientations leave lastOrientation unchanged.
@@ -248,7 +248,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 			orientation = lastOrientation;
 	}
 	
-	public override void detectTouchEvents()
+	public virtual void detectTouchEvents()
 	{	
 		// Touches are ignored while an animation runs, so deltas from that time never add to the
 		// totals.
@@ -292,7 +292,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 			Debug.Log("I'm running an animation, please wait!");
 	}
 	// ************************** RIGHT BUTTON (width/height) **************************
-	public override void drawRightAndLeftArrows()
+	public virtual void drawRightAndLeftArrows()
 	{			
 		GUIDeviceImages guiDImages = (GUIDeviceImages)Camera.mainCamera.GetComponent(typeof(GUIDeviceImages));
 		var left = guiDImages.getLeftArrowTexture();
@@ -324,7 +324,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 		}
 	}
 	// ************************* this is responsible of the right and left buttons (width/height) ***********
-	public override void OnGUI()
+	public virtual void OnGUI()
 	{
 		if(GUIManager.canShowAllGUI())
 			drawRightAndLeftArrows();

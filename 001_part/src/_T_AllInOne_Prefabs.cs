@@ -50,31 +50,31 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
   /// Receives the PrefabsManager broadcast named after an asset bundles manager; here it carries a
   /// prefab name.
   /// </summary>
-  public override void AssetBundlesManagerDidLoad(string bundleName) {
+  public virtual void AssetBundlesManagerDidLoad(string bundleName) {
 
     Debug.Log("Called AssetBundlesManagerDidLoad from AllInOne");
     allInOneWindow.assetBundleFinishedLoading(bundleName);
   }
 
 
-  public override void AssetBundlesManagerDidLoadAux(string bundleName) {
+  public virtual void AssetBundlesManagerDidLoadAux(string bundleName) {
 
     Debug.Log("Called AssetBundlesManagerDidLoad from AllInOne");
     allInOneWindow.assetBundleFinishedLoadingAux(bundleName);
   }
 
 
-  public override bool hasNext() {
+  public virtual bool hasNext() {
     return allInOneWindow.hasNext();
   }
 
 
-  public override bool hasPrevious() {
+  public virtual bool hasPrevious() {
     return allInOneWindow.hasPrev();
   }
 
 
-  public override void showCurrentObject() {
+  public virtual void showCurrentObject() {
     Debug.Log("showCurrentObject in _T_AllInOne is called");
     if (allInOneWindow != null) {
       allInOneWindow.showCurrentObject();
@@ -83,21 +83,21 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
   }
 
 
-  public override void hideCurrentObject() {
+  public virtual void hideCurrentObject() {
     Debug.Log("hideCurrentObject in _T_AllInOne is called");
     if (allInOneWindow != null)
       allInOneWindow.hideCurrentObject();
   }
 
 
-  public override String[] getListOfPrefabsNames() {
+  public virtual String[] getListOfPrefabsNames() {
 
     Debug.Log("Name: " + gameObject.name);
     return allInOneWindow.getListOfPrefabsNames();
   }
 
 
-  public override void goToElement(string lamp) {
+  public virtual void goToElement(string lamp) {
 
     Debug.Log("GoToElement is called for lamp " + lamp);
     allInOneWindow.goToElement(lamp);
@@ -106,7 +106,7 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
   }
 
 
-  public override void CustomStart() {
+  public virtual void CustomStart() {
 
     if (!windowAlreadyInitialized)
       initAllInOneWindow();
@@ -114,7 +114,7 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
 
 
   // Use this for initialization
-  public override void Start() {
+  public virtual void Start() {
     if (DeviceInspectorPlugin.isAndroidHDPI()) {
       // HDPI Android devices draw the arrow textures at 75% of their size.
       imgScaleFactor = 1.0f * 0.75f;
@@ -125,13 +125,13 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
 
 
   // Update is called once per frame
-  public override void Update() {
+  public virtual void Update() {
     if (AllowTouchDragging)
       detectTouchEvents();
   }
 
 
-  public override void DragEnded() {
+  public virtual void DragEnded() {
     bool success = false;
     // If neither gesture passed the threshold or the window refused the change, the dragged object
     // springs back to its start position.
@@ -146,7 +146,7 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
   }
 
 
-  public override void Drag() {
+  public virtual void Drag() {
 
     Transform t = allInOneWindow.getCurrentObject().transform;
 
@@ -252,7 +252,7 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
   }
 
 
-  public override bool isNextObjectGesture() {
+  public virtual bool isNextObjectGesture() {
 
     bool isNextObject = false;
     // Positive orientation: both fingers past -200 means next, e.g. -250 and -210 goes next, while
@@ -267,7 +267,7 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
   }
 
 
-  public override bool isPreviousObjectGesture() {
+  public virtual bool isPreviousObjectGesture() {
 
     bool isPreviousObject = false;
 
@@ -281,7 +281,7 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
   }
 
 
-  public override void updateLastOrientation() {
+  public virtual void updateLastOrientation() {
 
     DeviceOrientation newOrientation = Input.deviceOrientation;
 
@@ -303,7 +303,7 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
   public int count;
 
 
-  public override void detectTouchEvents() {
+  public virtual void detectTouchEvents() {
 
     // Swipes are tracked only with exactly two fingers down and no animation running.
     if (Input.touchCount == 2 && !allInOneAnimations.isRunning()) {
@@ -353,7 +353,7 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
   }
 
 
-  public override void drawRightAndLeftArrows() {
+  public virtual void drawRightAndLeftArrows() {
 
     GUIDeviceImages guiDeviceImages = (GUIDeviceImages) Camera.mainCamera.GetComponent(typeof(GUIDeviceImages));
     Texture2D leftArrowTexture = guiDeviceImages.getLeftArrowTexture();
@@ -401,14 +401,14 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
   }
 
 
-  public override void OnGUI() {
+  public virtual void OnGUI() {
 
     if (GUIManager.canShowAllGUI())
       drawRightAndLeftArrows();
   }
 
 
-  public override void updateSizeMenu(string gobjName) {
+  public virtual void updateSizeMenu(string gobjName) {
 
     // The size menu is optional; without a _T_MultiSize component only the log line runs.
     _T_MultiSize sizeMenu = (_T_MultiSize) gameObject.GetComponent(typeof(_T_MultiSize));
@@ -419,7 +419,7 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
   }
 
 
-  public override void hiddingAnimationDidFinish(GameObject gobj) {
+  public virtual void hiddingAnimationDidFinish(GameObject gobj) {
 
     allInOneWindow.hiddingAnimationDidFinish(gobj);
   }

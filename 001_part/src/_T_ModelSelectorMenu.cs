@@ -9,14 +9,14 @@ public class _T_ModelSelectorMenu : BaseGameObjectScript
 	
 	private string[] modelsName;
 
-	public override void Start ()
+	public virtual void Start ()
 	{
 		allInOne = getAllInOne();
 		totalNumModels = allInOne.getTotalNumOfModels();
 	}
 
 	
-	public override void Update ()
+	public virtual void Update ()
 	{
 		
 		// Runs once: modelsName stays null until the count reported by allInOne is positive, and
@@ -35,7 +35,7 @@ public class _T_ModelSelectorMenu : BaseGameObjectScript
 	}
 	
 	
-	public override void modelTouched( int modelIndex )
+	public virtual void modelTouched( int modelIndex )
 	{
 		allInOne.showObjectWhenButton(modelIndex);
 	}

@@ -63,7 +63,7 @@ public class _T_MultiSize : BaseGameObjectScript
 		}
 	}
 	
-	public override object getSizesForPrefabName(string prefabName) {
+	public virtual object getSizesForPrefabName(string prefabName) {
 		// Instances carry the "(Clone)" suffix, so it is removed to match config names.
 		prefabName = prefabName.Replace("(Clone)", String.Empty);
 		if (SizesOf == null) {
@@ -74,7 +74,7 @@ public class _T_MultiSize : BaseGameObjectScript
 	
 	
 	
-	public override bool hasSizesForPrefabName(string prefabName) {
+	public virtual bool hasSizesForPrefabName(string prefabName) {
 		string[] goSizes = (string[]) getSizesForPrefabName(prefabName);
 		
 		return goSizes != null;
@@ -109,7 +109,7 @@ public class _T_MultiSize : BaseGameObjectScript
 	/**
 	 * 	Las Sizes abiertas NO CAMBIAN, ese listado queda en un hashtable para siempre
 	 */
-	public override void setupSizesForGameObject(string gameObjectName) {
+	public virtual void setupSizesForGameObject(string gameObjectName) {
 		if (SizesOf == null) { // Esta parte sólo ocurre la primera vez que se ejecuta un multisize
 			fillListOfSizes();
 		}
@@ -138,7 +138,7 @@ public class _T_MultiSize : BaseGameObjectScript
 		return isTheSameObject;
 	}
 	
-	public override void loadBiggerSize() {
+	public virtual void loadBiggerSize() {
 		if (currentSizeHasAnyBigger())
 		{
 			string toHidePrefabName = CurrentSizesShown[CurrentSizeIndex];
@@ -152,7 +152,7 @@ public class _T_MultiSize : BaseGameObjectScript
 		}
 	}
 	
-	public override void loadSmallerSize() {
+	public virtual void loadSmallerSize() {
 		if (currentSizeHasAnySmaller())
 		{
 			string toHidePrefabName = CurrentSizesShown[CurrentSizeIndex];
@@ -165,7 +165,7 @@ public class _T_MultiSize : BaseGameObjectScript
 		}
 	}
 	
-	public override void showAndHidePrefabsWithNames(string toShowPrefabName, string toHidePrefabName)
+	public virtual void showAndHidePrefabsWithNames(string toShowPrefabName, string toHidePrefabName)
 	{
 		// Only the extra-size instance is destroyed; the default-size object is hidden or shown
 		// instead.
@@ -214,7 +214,7 @@ public class _T_MultiSize : BaseGameObjectScript
 	
 	
 	
-	public override void hiddingAnimationDidStart() {
+	public virtual void hiddingAnimationDidStart() {
 		resetCurrentMultiSize();
 	}
 	

@@ -11,7 +11,7 @@ public class _T_PrefabInTargetActivator : BaseGameObjectScript
 	
 	// The manager must be in the scene
 	
-	public override void Start() {
+	public virtual void Start() {
 	}
 	
 	private PrefabInTargetManager getPrefabInTargetManagerScript() {

@@ -12,7 +12,7 @@ public class playSounds : BaseGameObjectScript {
   private static playSounds SoundPlayerInstance;
   private static AudioSource audioSource;
 
-  public override void Start () {
+  public virtual void Start () {
     SoundPlayerInstance = this;
     audioSource = this.gameObject.AddComponent<AudioSource>();
   }
@@ -30,11 +30,11 @@ public class playSounds : BaseGameObjectScript {
     audioSource.Play();
   }
 
-  public override void playSoundForButtonTouch(){
+  public virtual void playSoundForButtonTouch(){
     playBtnSound();
   }
   
-  public override void playSoundForCamera(){
+  public virtual void playSoundForCamera(){
     playCameraSound();
   }
 }
