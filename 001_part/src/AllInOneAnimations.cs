@@ -23,6 +23,7 @@ public class AllInOneAnimations : BasicAnimations {
         self.hideObjectOnRight(currObj);
         self.showObjectFromLeft(prevObj);
     }
+    public virtual bool isRunning() => currentAnimation.isRunning;
     public virtual void setAnimationFollowingWallDirection(bool followingWall) => DragObjectFollowingWallDirection = followingWall;
     public virtual void sendCurrentObjectToInitialPosition(GameObjectAndStartingPosition gobj) {
         UnityEngine.Debug.Log("To initial");

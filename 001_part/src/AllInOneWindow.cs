@@ -327,6 +327,7 @@ public class AllInOneWindow {
     /// </summary>
     public virtual bool hasNext() => indexObjectShown < ((System.Array)listOfPrefabsNames).Length - 1;
     public virtual bool hasPrevious() => indexObjectShown > 0;
+    public virtual int getIndexObjectShown() => indexObjectShown;
     public virtual int getTotalNumOfModels() => ((System.Array)listOfPrefabsNames).Length;
     public virtual string[] getAllModelsNames() => listOfPrefabsNames;
     private void printWindow() {

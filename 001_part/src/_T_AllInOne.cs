@@ -35,13 +35,10 @@ public class _T_AllInOne : BaseGameObjectScript {
 	// ************* for animation *************
 	private Vector3 originPos;
 	private readonly float ANIMATION_SPEED = 3f;
-	// ************* for decorated animation *************
-	private CurrentAnimation currentAnimation = new CurrentAnimation();
 	//  ************************** LEFT/RIGHT ARROWS ***************************
 	private GUIStyle noneStyle = new GUIStyle();
 	// ************************* CONFIG FILES *******************************
 	private string ConfigFileExtension = ".allinone";
-	private int indexObjectShown = 0;
 	private Vector3 [] objectsStartingPosition;
 		
 	public virtual void AssetBundlesManagerDidLoad (string bundleName)
@@ -79,11 +76,10 @@ public class _T_AllInOne : BaseGameObjectScript {
 		Debug.Log("showObjectWhenButton -> " + index);
 		
 		// Calling again with the index already shown does nothing.
-		if(indexObjectShown != index)
+		if(allInOneWindow.getIndexObjectShown() != index)
 		{
-			indexObjectShown = index;
 			Debug.Log("showObjectWhenButton is entering");
-			allInOneWindow.updateCurrentElementIndex(indexObjectShown);
+			allInOneWindow.updateCurrentElementIndex(index);
 		}
 	}
 	
@@ -252,7 +248,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 	{	
 		// Touches are ignored while an animation runs, so deltas from that time never add to the
 		// totals.
-		if(Input.touchCount == 2 && !currentAnimation.isRunning)
+		if(Input.touchCount == 2 && !allInOneAnimations.isRunning())
 		{	
 			updateLastOrientation(); // We need this to detect gestures when orientation is different than portrait
 
@@ -288,7 +284,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 				accumDeltaSecondTouch = 0;
 			}
 		}
-		if(currentAnimation.isRunning)
+		if(allInOneAnimations.isRunning())
 			Debug.Log("I'm running an animation, please wait!");
 	}
 	// ************************** RIGHT BUTTON (width/height) **************************
@@ -309,7 +305,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 	               
 	            // The button is drawn before the animation check, so a click during an animation
 	            // is used up and nothing happens.
-	            if (GUI.Button(new Rect(xPos, yPos, widthB, heightB), left, noneStyle) && !currentAnimation.isRunning)
+	            if (GUI.Button(new Rect(xPos, yPos, widthB, heightB), left, noneStyle) && !allInOneAnimations.isRunning())
 	                allInOneWindow.prevWindowElement();
 		}
 		if(hasNext())
@@ -319,7 +315,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 				int widthB = right.width;
 				int heightB =  right.height;
 	               
-	            if (GUI.Button(new Rect(xPos, yPos, widthB, heightB), right, noneStyle) && !currentAnimation.isRunning)
+	            if (GUI.Button(new Rect(xPos, yPos, widthB, heightB), right, noneStyle) && !allInOneAnimations.isRunning())
 	                allInOneWindow.nextWindowElement();
 		}
 	}
