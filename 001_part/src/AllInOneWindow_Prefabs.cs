@@ -61,8 +61,6 @@ public class AllInOneWindow_Prefabs
 		ScaleAllModelsBy = parentScale;
 		WindowSize = parentWindow;
 		
-		windowOfLoadedPrefabs = new String [parentWindow];
-		
 		indCurrentElemWindow = 0;
 		indCurrentWindow = 1;
 		
@@ -82,6 +80,8 @@ public class AllInOneWindow_Prefabs
 			// arithmetic by zero.
 			WindowSize = 2; //The minimum Window Size has to be 2
 		}
+		
+		windowOfLoadedPrefabs = new String [WindowSize];
 		
 		prefabsManager = (PrefabsManager) ParentGameObject.AddComponent(typeof(PrefabsManager)); //Create a prefabs Manager to load the prefabs in window
 		

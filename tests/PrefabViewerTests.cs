@@ -1,0 +1,175 @@
+// Jobs B1-B5: the model viewer from prefabs.
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PrefabViewerTests : SceneTest
+{
+    readonly GameObject viewer;
+    readonly _T_AllInOne_Prefabs allInOne;
+
+    public PrefabViewerTests()
+    {
+        MainCamera();
+        viewer = Host.Object("Viewer");
+        allInOne = viewer.AddComponent<_T_AllInOne_Prefabs>();
+        allInOne.PathToPrefabs = "Lamps";
+        allInOne.AllInOneConfigFile = "lamps.allinone";
+    }
+
+    // Prefabs m1..mN under Resources/Lamps, listed in StreamingAssets/lamps.allinone.
+    void ListPrefabs(int count)
+    {
+        string[] names = Enumerable.Range(1, count).Select(i => "m" + i).ToArray();
+        Write("StreamingAssets/lamps.allinone", string.Join("\n", names));
+        foreach (string name in names) Host.PutPrefab("Lamps/" + name, Model(name));
+    }
+
+    static void Next() => Move(-250);
+    static void Previous() => Move(250);
+
+    static void Move(float dx)
+    {
+        Swipe(dx);
+        Host.Frames(30);
+    }
+
+    [Fact]
+    public void B1_TheFirstModelOfTheListShowsAndTheOthersAreHidden()
+    {
+        ListPrefabs(5);
+        TrackerHidesThenShows(viewer);
+
+        Assert.Equal(new[] { "m1(Clone)" }, Shown(viewer));
+        Assert.True(ShowOrHideGameObject.isObjectHidden(GameObject.Find("m3(Clone)")));
+        Assert.Null(GameObject.Find("m4(Clone)"));
+    }
+
+    [Fact]
+    public void B2_NextAndPreviousCrossTheWindowBorders()
+    {
+        ListPrefabs(5);
+        allInOne.customWindow = 3;
+        TrackerHidesThenShows(viewer);
+
+        Next();
+        Next();
+        Next();
+        Assert.Equal(new[] { "m4(Clone)" }, Shown(viewer));
+        Assert.Null(GameObject.Find("m1(Clone)"));
+
+        Previous();
+        Previous();
+        Assert.Equal(new[] { "m2(Clone)" }, Shown(viewer));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData(1, 3)]
+    [InlineData(3, 2)]
+    public void B2_AWindowOfOneOrLongerThanTheListStillMovesBothWays(int window, int models)
+    {
+        ListPrefabs(models);
+        allInOne.customWindow = window;
+        TrackerHidesThenShows(viewer);
+
+        for (int i = 1; i < models; i++) Next();
+        Assert.Equal(new[] { $"m{models}(Clone)" }, Shown(viewer));
+        for (int i = 1; i < models; i++) Previous();
+        Assert.Equal(new[] { "m1(Clone)" }, Shown(viewer));
+        allInOne.goToElement("m" + models);
+        Host.Frames(30);
+        Assert.Equal(new[] { $"m{models}(Clone)" }, Shown(viewer));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void B3_GoingToAModelInAnotherWindowSlidesACopyOfTheCurrentOut()
+    {
+        ListPrefabs(5);
+        TrackerHidesThenShows(viewer);
+
+        allInOne.goToElement("m5");
+        Host.Frame();
+        GameObject outgoing = GameObject.Find("m1(Clone)");
+        Assert.NotNull(outgoing);
+        Host.Frames(30);
+
+        Assert.Equal(new[] { "m5(Clone)" }, Shown(viewer));
+        Assert.True(outgoing == null);
+    }
+
+    [Fact]
+    public void B4_TheLampListGetsThePrefabNamesOnEnable()
+    {
+        viewer.AddComponent<_T_ModelSelector>();
+        ListPrefabs(5);
+        TrackerHidesThenShows(viewer);
+
+        Host.JavaCall call = Assert.Single(Host.JavaCalls, c => c.Method == "openLampsList");
+        Assert.Equal(new[] { "m1", "m2", "m3", "m4", "m5" }, (string[])call.Args[0]);
+        Assert.Equal("Viewer", call.Args[1]);
+    }
+
+    [Fact]
+    public void B5_BiggerAndSmallerSizesSwapTheDefaultModel()
+    {
+        var sizes = viewer.AddComponent<_T_MultiSize>();
+        sizes.ConfigFilePath = "Lamps";
+        Write("StreamingAssets/Lamps.multisize", "m1;m1_big;m1_huge\n");
+        Host.PutPrefab("Lamps/m1_big", Model("m1_big"));
+        Host.PutPrefab("Lamps/m1_huge", Model("m1_huge"));
+        ListPrefabs(2);
+        TrackerHidesThenShows(viewer);
+
+        Host.Send(viewer, "loadBiggerSize");
+        Host.Send(viewer, "loadBiggerSize");
+        Assert.Equal(new[] { "m1_huge(Clone)" }, Shown(viewer));
+        Assert.Equal(viewer.transform, GameObject.Find("m1_huge(Clone)").transform.parent);
+        Assert.Null(GameObject.Find("m1_big(Clone)"));
+
+        Host.Send(viewer, "loadSmallerSize");
+        Host.Send(viewer, "loadSmallerSize");
+        Assert.Equal(new[] { "m1(Clone)" }, Shown(viewer));
+
+        Next();
+        Assert.False(sizes.hasSizesForPrefabName("m2(Clone)"));
+        Assert.True(sizes.hasSizesForPrefabName("m1(Clone)"));
+    }
+
+    [Fact]
+    public void B5_AHidingSlideResetsToTheDefaultSize()
+    {
+        var sizes = viewer.AddComponent<_T_MultiSize>();
+        sizes.ConfigFilePath = "Lamps";
+        Write("StreamingAssets/Lamps.multisize", "m1;m1_big");
+        Host.PutPrefab("Lamps/m1_big", Model("m1_big"));
+        ListPrefabs(2);
+        TrackerHidesThenShows(viewer);
+        Host.Send(viewer, "loadBiggerSize");
+
+        Next();
+
+        Assert.Null(GameObject.Find("m1_big(Clone)"));
+        Assert.Equal(new[] { "m2(Clone)" }, Shown(viewer));
+    }
+
+    [Fact]
+    public void B1_OnAndroidTheListIsReadFromTheAppArchive()
+    {
+        Host.Platform = RuntimePlatform.Android;
+        string apk = Path.Combine(Data, "app.apk");
+        using (ZipArchive archive = ZipFile.Open(apk, ZipArchiveMode.Create))
+        using (var writer = new StreamWriter(archive.CreateEntry("assets/lamps.allinone").Open()))
+            writer.Write("m1\nm2");
+        Host.DataPath = apk;
+        foreach (string name in new[] { "m1", "m2" }) Host.PutPrefab("Lamps/" + name, Model(name));
+        TrackerHidesThenShows(viewer);
+
+        Assert.Equal(new[] { "m1(Clone)" }, Shown(viewer));
+        Next();
+        Assert.Equal(new[] { "m2(Clone)" }, Shown(viewer));
+    }
+}
