@@ -435,11 +435,10 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>().ToArray())
                 {
                     Type type = b.GetType();
-                    MethodInfo method = null;
-                    if (value != null)
-                        method = FindMethod(type, name, m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsInstanceOfType(value));
-                    method ??= FindMethod(type, name, m => m.GetParameters().Length == 0)
-                        ?? FindMethod(type, name, m => m.GetParameters().Length == 1 && !m.GetParameters()[0].ParameterType.IsValueType);
+                    MethodInfo method = FindMethod(type, name, m => m.GetParameters().Length == 1 && (value == null
+                            ? !m.GetParameters()[0].ParameterType.IsValueType
+                            : m.GetParameters()[0].ParameterType.IsInstanceOfType(value)));
+                    if (method == null || value == null) method = FindMethod(type, name, m => m.GetParameters().Length == 0) ?? method;
                     if (method == null) continue;
                     object[] args = method.GetParameters().Length == 0 ? null : new[] { value };
                     try
