@@ -29,29 +29,18 @@ namespace UnityEngine
 
     public sealed class Material : Object
     {
-        Texture texture;
-
         internal Material() { }
 
-        public Texture mainTexture
-        {
-            get => texture;
-            set => texture = value;
-        }
+        public Texture mainTexture { get; set; }
     }
 
     public class Renderer : Component
     {
-        bool isEnabled = true;
         internal Material[] materialArray = { null };
 
         internal Renderer() { }
 
-        public bool enabled
-        {
-            get => isEnabled;
-            set => isEnabled = value;
-        }
+        public bool enabled { get; set; } = true;
 
         public Material material
         {
@@ -69,15 +58,9 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        bool isEnabled = true;
-
         internal Collider() { }
 
-        public bool enabled
-        {
-            get => isEnabled;
-            set => isEnabled = value;
-        }
+        public bool enabled { get; set; } = true;
 
         // Distance along the ray to this collider, or null when the ray misses it.
         internal virtual float? Hit(Ray ray) => null;
@@ -247,30 +230,13 @@ namespace UnityEngine
     // Which clip plays, whether it loops and from when; no sound is made.
     public sealed class AudioSource : Behaviour
     {
-        AudioClip audioClip;
-        bool loops;
-        float playTime;
         internal bool isPlaying;
 
         internal AudioSource() { }
 
-        public AudioClip clip
-        {
-            get => audioClip;
-            set => audioClip = value;
-        }
-
-        public bool loop
-        {
-            get => loops;
-            set => loops = value;
-        }
-
-        public float time
-        {
-            get => playTime;
-            set => playTime = value;
-        }
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public float time { get; set; }
 
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;

@@ -12,15 +12,10 @@ namespace UnityEngine
     public class Object
     {
         [NonSerialized] internal bool destroyed;
-        string objectName = "";
 
         internal Object() { }
 
-        public virtual string name
-        {
-            get => objectName;
-            set => objectName = value;
-        }
+        public virtual string name { get; set; } = "";
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
@@ -80,7 +75,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelf = true;
         internal bool isAsset;
-        int objectLayer;
 
         public GameObject()
         {
@@ -91,11 +85,7 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
 
-        public int layer
-        {
-            get => objectLayer;
-            set => objectLayer = value;
-        }
+        public int layer { get; set; }
 
         public Renderer renderer => GetComponent<Renderer>();
 
@@ -159,15 +149,9 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool isEnabled = true;
-
         internal Behaviour() { }
 
-        public bool enabled
-        {
-            get => isEnabled;
-            set => isEnabled = value;
-        }
+        public bool enabled { get; set; } = true;
     }
 
     public class MonoBehaviour : Behaviour
@@ -189,48 +173,31 @@ namespace UnityEngine
 
     public sealed class Transform : Component
     {
-        Vector3 localPos;
-        Quaternion localRot = Quaternion.identity;
-        Vector3 localScl = new Vector3(1, 1, 1);
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
         internal Transform() { }
 
-        public Vector3 localPosition
-        {
-            get => localPos;
-            set => localPos = value;
-        }
-
-        public Quaternion localRotation
-        {
-            get => localRot;
-            set => localRot = value;
-        }
-
-        public Vector3 localScale
-        {
-            get => localScl;
-            set => localScl = value;
-        }
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = new Vector3(1, 1, 1);
 
         public Vector3 localEulerAngles
         {
-            get => localRot.eulerAngles;
-            set => localRot = Quaternion.Euler(value);
+            get => localRotation.eulerAngles;
+            set => localRotation = Quaternion.Euler(value);
         }
 
         public Vector3 position
         {
-            get => parentTransform == null ? localPos : parentTransform.TransformPoint(localPos);
-            set => localPos = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+            get => parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);
+            set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
         }
 
         public Quaternion rotation
         {
-            get => parentTransform == null ? localRot : parentTransform.rotation * localRot;
-            set => localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
+            get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
+            set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
         public Vector3 eulerAngles
@@ -239,7 +206,7 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value);
         }
 
-        internal Vector3 lossyScale => parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
+        internal Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
@@ -258,20 +225,20 @@ namespace UnityEngine
                 value?.children.Add(this);
                 position = worldPosition;
                 rotation = worldRotation;
-                localScl = value == null ? worldScale : Vector3.Unscale(worldScale, value.lossyScale);
+                localScale = value == null ? worldScale : Vector3.Unscale(worldScale, value.lossyScale);
             }
         }
 
         internal Vector3 TransformPoint(Vector3 point)
         {
-            Vector3 inParent = localRot * Vector3.Scale(localScl, point) + localPos;
+            Vector3 inParent = localRotation * Vector3.Scale(localScale, point) + localPosition;
             return parentTransform == null ? inParent : parentTransform.TransformPoint(inParent);
         }
 
         internal Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 inParent = parentTransform == null ? point : parentTransform.InverseTransformPoint(point);
-            return Vector3.Unscale(Quaternion.Inverse(localRot) * (inParent - localPos), localScl);
+            return Vector3.Unscale(Quaternion.Inverse(localRotation) * (inParent - localPosition), localScale);
         }
 
         public Transform FindChild(string name) => children.FirstOrDefault(c => c.name == name);
@@ -280,7 +247,7 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => position = position + rotation * translation;
 
-        public void Rotate(Vector3 eulerAngles) => localRot = localRot * Quaternion.Euler(eulerAngles);
+        public void Rotate(Vector3 eulerAngles) => localRotation = localRotation * Quaternion.Euler(eulerAngles);
         public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
