@@ -157,6 +157,22 @@ public class PrefabViewerTests : SceneTest
     }
 
     [Fact]
+    public void B5_ASwipeToAnotherModelBringsItsSizes()
+    {
+        viewer.AddComponent<_T_MultiSize>().ConfigFilePath = "Lamps";
+        Write("StreamingAssets/Lamps.multisize", "m1;m1_big\nm2;m2_big");
+        Host.PutPrefab("Lamps/m1_big", Model("m1_big"));
+        Host.PutPrefab("Lamps/m2_big", Model("m2_big"));
+        ListPrefabs(2);
+        TrackerHidesThenShows(viewer);
+
+        Next();
+        Host.Send(viewer, "loadBiggerSize");
+
+        Assert.Equal(new[] { "m2_big(Clone)" }, Shown(viewer));
+    }
+
+    [Fact]
     public void B1_OnAndroidTheListIsReadFromTheAppArchive()
     {
         Host.Platform = RuntimePlatform.Android;

@@ -140,6 +140,7 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
     } else if (isPreviousObjectGesture()) {
       success = allInOneWindow.changeWindowElement(allInOneWindow.PREV);
     }
+    updateSizeMenu(allInOneWindow.getCurrentObject().name);
 
     if (!success)
       allInOneWindow.sendCurrentObjectToInitialPosition();
