@@ -164,7 +164,7 @@ namespace UnityEngine
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            Vector3 local = Quaternion.Inverse(transform.rotation).Turn(position - transform.position);
             float x = local.x / (local.z * TanHalf * Aspect), y = local.y / (local.z * TanHalf);
             return new Vector3((x + 1) * Screen.width / 2, (y + 1) * Screen.height / 2, local.z);
         }
@@ -173,7 +173,7 @@ namespace UnityEngine
         {
             float x = position.x / Screen.width * 2 - 1, y = position.y / Screen.height * 2 - 1;
             Vector3 local = new Vector3(x * TanHalf * Aspect, y * TanHalf, 1);
-            return new Ray(transform.position, transform.rotation * local);
+            return new Ray(transform.position, transform.rotation.Turn(local));
         }
     }
 

@@ -104,21 +104,23 @@ namespace UnityEngine
         }
 
         internal static Quaternion Euler(Vector3 e) =>
-            AngleAxis(e.y, Vector3.up) * AngleAxis(e.x, Vector3.right) * AngleAxis(e.z, Vector3.forward);
+            AngleAxis(e.y, Vector3.up).Times(AngleAxis(e.x, Vector3.right)).Times(AngleAxis(e.z, Vector3.forward));
 
         internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
-        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
-            a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-            a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-            a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-            a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+        // This rotation after b: Unity's a * b.
+        internal Quaternion Times(Quaternion b) => new Quaternion(
+            w * b.x + x * b.w + y * b.z - z * b.y,
+            w * b.y + y * b.w + z * b.x - x * b.z,
+            w * b.z + z * b.w + x * b.y - y * b.x,
+            w * b.w - x * b.x - y * b.y - z * b.z);
 
-        public static Vector3 operator *(Quaternion q, Vector3 v)
+        // The vector turned by this rotation: Unity's q * v.
+        internal Vector3 Turn(Vector3 v)
         {
-            Vector3 u = new Vector3(q.x, q.y, q.z);
+            Vector3 u = new Vector3(x, y, z);
             Vector3 t = Vector3.Cross(u, v) * 2;
-            return v + t * q.w + Vector3.Cross(u, t);
+            return v + t * w + Vector3.Cross(u, t);
         }
 
         // Rotation matrix element (row, column).

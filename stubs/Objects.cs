@@ -196,8 +196,8 @@ namespace UnityEngine
 
         public Quaternion rotation
         {
-            get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
-            set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
+            get => parentTransform == null ? localRotation : parentTransform.rotation.Times(localRotation);
+            set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation).Times(value);
         }
 
         public Vector3 eulerAngles
@@ -208,9 +208,9 @@ namespace UnityEngine
 
         internal Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        internal Vector3 forward => rotation * Vector3.forward;
+        public Vector3 right => rotation.Turn(Vector3.right);
+        public Vector3 up => rotation.Turn(Vector3.up);
+        internal Vector3 forward => rotation.Turn(Vector3.forward);
 
         // Setting the parent keeps the world position, rotation and scale, as Unity does.
         public Transform parent
@@ -231,30 +231,30 @@ namespace UnityEngine
 
         internal Vector3 TransformPoint(Vector3 point)
         {
-            Vector3 inParent = localRotation * Vector3.Scale(localScale, point) + localPosition;
+            Vector3 inParent = localRotation.Turn(Vector3.Scale(localScale, point)) + localPosition;
             return parentTransform == null ? inParent : parentTransform.TransformPoint(inParent);
         }
 
         internal Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 inParent = parentTransform == null ? point : parentTransform.InverseTransformPoint(point);
-            return Vector3.Unscale(Quaternion.Inverse(localRotation) * (inParent - localPosition), localScale);
+            return Vector3.Unscale(Quaternion.Inverse(localRotation).Turn(inParent - localPosition), localScale);
         }
 
         public Transform FindChild(string name) => children.FirstOrDefault(c => c.name == name);
         public Transform GetChild(int index) => children[index];
         public int GetChildCount() => children.Count;
 
-        public void Translate(Vector3 translation) => position = position + rotation * translation;
+        public void Translate(Vector3 translation) => position = position + rotation.Turn(translation);
 
-        public void Rotate(Vector3 eulerAngles) => localRotation = localRotation * Quaternion.Euler(eulerAngles);
+        public void Rotate(Vector3 eulerAngles) => localRotation = localRotation.Times(Quaternion.Euler(eulerAngles));
         public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion turn = Quaternion.AngleAxis(angle, axis);
-            position = point + turn * (position - point);
-            rotation = turn * rotation;
+            position = point + turn.Turn(position - point);
+            rotation = turn.Times(rotation);
         }
 
         public void LookAt(Vector3 worldPosition)
