@@ -1,7 +1,6 @@
 // Host controls of the Unity stand-in: what the engine, the device, the marker tracker and the
 // phone's native side do around the project's scripts. Only the host (the example and the tests)
 // calls these; the project's code never does.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -140,13 +139,6 @@ namespace UnityEngine
 
         public static IEnumerable<string> Errors => Logs.Where(l => l.Kind == "Exception" || l.Kind == "Error").Select(l => l.Message);
 
-        public static bool Echo;
-
-        internal static void Write(string kind, object message)
-        {
-            var log = new Log(kind, message?.ToString() ?? "Null");
-            Logs.Add(log);
-            if (Echo) Console.WriteLine($"[{kind}] {log.Message}");
-        }
+        internal static void Write(string kind, object message) => Logs.Add(new Log(kind, message?.ToString() ?? "Null"));
     }
 }

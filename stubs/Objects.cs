@@ -49,15 +49,10 @@ namespace UnityEngine
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject go) return Scene.Clone(go, null);
-            if (original is Component c)
-            {
-                var map = new Dictionary<Object, Object>();
-                Scene.Clone(c.gameObject, map);
-                return map[c];
-            }
-            var copy = (Object)original.MemberwiseClone();
-            copy.name = original.name + "(Clone)";
-            return copy;
+            var component = (Component)original;
+            var map = new Dictionary<Object, Object>();
+            Scene.Clone(component.gameObject, map);
+            return map[component];
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -210,7 +205,6 @@ namespace UnityEngine
 
         public Vector3 right => rotation.Turn(Vector3.right);
         public Vector3 up => rotation.Turn(Vector3.up);
-        internal Vector3 forward => rotation.Turn(Vector3.forward);
 
         // Setting the parent keeps the world position, rotation and scale, as Unity does.
         public Transform parent
