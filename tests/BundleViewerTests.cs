@@ -60,18 +60,15 @@ public class BundleViewerTests : SceneTest
         TrackerHidesThenShows(viewer);
         GameObject first = Loaded("b0");
 
-        Swipe(-250);
-        Host.Frames(30);
+        Next();
         Assert.Equal(new[] { "b1(Clone)" }, Shown(viewer));
         Assert.True(first != null);
 
-        Swipe(-250);
-        Host.Frames(30);
+        Next();
         Assert.Equal(new[] { "b2(Clone)" }, Shown(viewer));
         Assert.True(first == null);
 
-        Swipe(250);
-        Host.Frames(30);
+        Previous();
         Assert.Equal(new[] { "b1(Clone)" }, Shown(viewer));
     }
 
@@ -163,10 +160,8 @@ public class BundleViewerTests : SceneTest
     {
         ListBundles();
         TrackerHidesThenShows(viewer);
-        Swipe(-250);
-        Host.Frames(30);
-        Swipe(-250);
-        Host.Frames(30);
+        Next();
+        Next();
 
         allInOne.showObjectWhenButton(0);
         Host.Frames(2);

@@ -27,15 +27,6 @@ public class PrefabViewerTests : SceneTest
         foreach (string name in names) Host.PutPrefab("Lamps/" + name, Model(name));
     }
 
-    static void Next() => Move(-250);
-    static void Previous() => Move(250);
-
-    static void Move(float dx)
-    {
-        Swipe(dx);
-        Host.Frames(30);
-    }
-
     [Fact]
     public void B1_TheFirstModelOfTheListShowsAndTheOthersAreHidden()
     {

@@ -77,6 +77,16 @@ public abstract class SceneTest : IDisposable
         Host.Frame(0.1f, Host.Touch(600 + dx, 420, TouchPhase.Ended, dx - step), Host.Touch(600 + dx, 340, TouchPhase.Ended, dx - step));
     }
 
+    // A swipe to the next (or previous) model in portrait, and the frames its slide takes.
+    protected static void Next() => SwipeAndSlide(-250);
+    protected static void Previous() => SwipeAndSlide(250);
+
+    static void SwipeAndSlide(float dx)
+    {
+        Swipe(dx);
+        Host.Frames(30);
+    }
+
     protected static Host.Drawn Button(Texture texture) => Host.Gui.FirstOrDefault(d => d.Kind == "Button" && d.Texture == texture);
     protected static Host.Drawn Button(string text) => Host.Gui.FirstOrDefault(d => d.Kind == "Button" && d.Text == text);
 }
