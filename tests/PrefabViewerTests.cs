@@ -20,11 +20,11 @@ public class PrefabViewerTests : SceneTest
     }
 
     // Prefabs m1..mN under Resources/Lamps, listed in StreamingAssets/lamps.allinone.
-    void ListPrefabs(int count)
+    void ListPrefabs(int count, string folder = "Lamps")
     {
         string[] names = Enumerable.Range(1, count).Select(i => "m" + i).ToArray();
         Write("StreamingAssets/lamps.allinone", string.Join("\n", names));
-        foreach (string name in names) Host.PutPrefab("Lamps/" + name, Model(name));
+        foreach (string name in names) Host.PutPrefab(folder == "" ? name : folder + "/" + name, Model(name));
     }
 
     [Fact]
@@ -76,10 +76,14 @@ public class PrefabViewerTests : SceneTest
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void B3_GoingToAModelInAnotherWindowSlidesACopyOfTheCurrentOut()
+    // The prefabs in a folder of Resources, or at its root.
+    [Theory]
+    [InlineData("Lamps")]
+    [InlineData("")]
+    public void B3_GoingToAModelInAnotherWindowSlidesACopyOfTheCurrentOut(string folder)
     {
-        ListPrefabs(5);
+        allInOne.PathToPrefabs = folder;
+        ListPrefabs(5, folder);
         TrackerHidesThenShows(viewer);
 
         allInOne.goToElement("m5");
@@ -90,6 +94,38 @@ public class PrefabViewerTests : SceneTest
 
         Assert.Equal(new[] { "m5(Clone)" }, Shown(viewer));
         Assert.True(outgoing == null);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void B3_AnUnknownNameGoesToTheFirstModel()
+    {
+        ListPrefabs(9);
+        allInOne.customWindow = 4;
+        TrackerHidesThenShows(viewer);
+        Host.Send(viewer, "goToElement", "m7");
+        Host.Frames(30);
+
+        Host.Send(viewer, "goToElement", "Mug_Oak");
+        Host.Frames(30);
+
+        Assert.Equal(new[] { "m1(Clone)" }, Shown(viewer));
+    }
+
+    [Fact]
+    public void B3_GoingToTheModelShownKeepsItsSizes()
+    {
+        viewer.AddComponent<_T_MultiSize>().ConfigFilePath = "Lamps";
+        Write("StreamingAssets/Lamps.multisize", "m1;m1_big");
+        Host.PutPrefab("Lamps/m1_big", Model("m1_big"));
+        ListPrefabs(2);
+        TrackerHidesThenShows(viewer);
+        Host.Send(viewer, "loadBiggerSize");
+
+        Host.Send(viewer, "goToElement", "m1");
+        Host.Send(viewer, "loadSmallerSize");
+
+        Assert.Equal(new[] { "m1(Clone)" }, Shown(viewer));
     }
 
     [Fact]

@@ -348,6 +348,7 @@ public class AllInOneWindow_Prefabs
 		String currElementName = listOfPrefabsNames[indexObjectShown]; 
 			
 		int posElement = getElementPositionByName(elementName);
+		elementName = listOfPrefabsNames[posElement];
 		
 		
 		Debug.Log("AllInOneWindow_Prefabs - [goToElement <current,elementName,pos>] "

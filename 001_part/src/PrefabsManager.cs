@@ -148,7 +148,7 @@ public class PrefabsManager : MonoBehaviour {
 
     Debug.Log("PrefabsManager - [Loading Auxiliar Prefab] -> " + prefabName);
 
-    GameObject prefab = (GameObject) Resources.Load(pathInsideResources + "/" + prefabName);
+    GameObject prefab = (GameObject) Resources.Load(pathInsideResources != string.Empty ? pathInsideResources + "/" + prefabName : prefabName);
 
     // If the prefab has been found
     if (prefab != null) {

@@ -102,7 +102,7 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
     Debug.Log("GoToElement is called for lamp " + lamp);
     allInOneWindow.goToElement(lamp);
 
-    updateSizeMenu(lamp);
+    updateSizeMenu(allInOneWindow.getCurrentObject().name);
   }
 
 
