@@ -79,12 +79,16 @@ namespace UnityEngine
             return clientRect;
         }
 
+        // The position stays within the content: on each axis from 0 to the content's size less the view's.
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical)
         {
+            scrollPosition = new Vector2(Within(scrollPosition.x, viewRect.width - position.width), Within(scrollPosition.y, viewRect.height - position.height));
             Record("ScrollView", position, null, null);
             Push(position.x - scrollPosition.x, position.y - scrollPosition.y);
             return scrollPosition;
         }
+
+        static float Within(float position, float overflow) => System.Math.Clamp(position, 0, System.Math.Max(0, overflow));
 
         public static void EndScrollView() => Pop();
 

@@ -102,6 +102,33 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
+    public void C1_ADraggedRowOfButtonsStaysInTheMenuAndStopsAtItsEnd()
+    {
+        var menu = model.AddComponent<HorizontalMenuMatrix>();
+        menu.materialsButtonsTextures = Enumerable.Range(0, 12).Select(i => Host.Texture(50, 50, "m" + i)).ToArray();
+        menu.partsToBePainted = new[] { seat };
+        Host.Frame();
+        float x = Window.Rect.x + 100, y = 768 - Window.Rect.y - 50;
+        Host.Drawn[] Row() => Host.Gui.Where(d => menu.materialsButtonsTextures.Contains(d.Texture)).ToArray();
+        float start = Row()[0].Rect.x;
+        void Drag(params float[] steps)
+        {
+            Host.Frame(0.1f, Host.Touch(x, y, TouchPhase.Began));
+            foreach (float dx in steps) Host.Frame(0.1f, Host.Touch(x, y, TouchPhase.Moved, dx));
+            Host.Frame(0.1f, Host.Touch(x, y, TouchPhase.Ended));
+            Host.Frames(10);
+        }
+
+        Drag(-50);
+        Assert.All(Row(), b => Assert.InRange(b.Rect.y, Window.Rect.y, Window.Rect.y + Window.Rect.height - b.Rect.height));
+        Assert.Equal(start - 50, Row()[0].Rect.x);
+
+        Drag(Enumerable.Repeat(-100f, 20).ToArray());
+        Host.Drawn view = Host.Gui.First(d => d.Kind == "ScrollView"), last = Row()[^1];
+        Assert.Equal(view.Rect.x + view.Rect.width - 25, last.Rect.x + last.Rect.width);
+    }
+
+    [Fact]
     public void C2_TheNativeMenuPaintsAndSwapsPartsByTabAndButton()
     {
         Material plain = Host.Material("plain"), red = Host.Material("red");
