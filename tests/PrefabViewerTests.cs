@@ -27,6 +27,18 @@ public class PrefabViewerTests : SceneTest
         foreach (string name in names) Host.PutPrefab(folder == "" ? name : folder + "/" + name, Model(name));
     }
 
+    // A size menu reading StreamingAssets/Lamps.multisize, each line a model and its bigger sizes,
+    // with the bigger sizes' prefabs under Resources/Lamps.
+    _T_MultiSize Sizes(string lines)
+    {
+        var sizes = viewer.AddComponent<_T_MultiSize>();
+        sizes.ConfigFilePath = "Lamps";
+        Write("StreamingAssets/Lamps.multisize", lines);
+        foreach (string name in lines.Split('\n').SelectMany(line => line.Split(';').Skip(1)))
+            Host.PutPrefab("Lamps/" + name, Model(name));
+        return sizes;
+    }
+
     [Fact]
     public void B1_TheFirstModelOfTheListShowsAndTheOthersAreHidden()
     {
@@ -115,9 +127,7 @@ public class PrefabViewerTests : SceneTest
     [Fact]
     public void B3_GoingToTheModelShownKeepsItsSizes()
     {
-        viewer.AddComponent<_T_MultiSize>().ConfigFilePath = "Lamps";
-        Write("StreamingAssets/Lamps.multisize", "m1;m1_big");
-        Host.PutPrefab("Lamps/m1_big", Model("m1_big"));
+        Sizes("m1;m1_big");
         ListPrefabs(2);
         TrackerHidesThenShows(viewer);
         Host.Send(viewer, "loadBiggerSize");
@@ -143,11 +153,7 @@ public class PrefabViewerTests : SceneTest
     [Fact]
     public void B5_BiggerAndSmallerSizesSwapTheDefaultModel()
     {
-        var sizes = viewer.AddComponent<_T_MultiSize>();
-        sizes.ConfigFilePath = "Lamps";
-        Write("StreamingAssets/Lamps.multisize", "m1;m1_big;m1_huge\n");
-        Host.PutPrefab("Lamps/m1_big", Model("m1_big"));
-        Host.PutPrefab("Lamps/m1_huge", Model("m1_huge"));
+        var sizes = Sizes("m1;m1_big;m1_huge\n");
         ListPrefabs(2);
         TrackerHidesThenShows(viewer);
 
@@ -169,10 +175,7 @@ public class PrefabViewerTests : SceneTest
     [Fact]
     public void B5_AHidingSlideResetsToTheDefaultSize()
     {
-        var sizes = viewer.AddComponent<_T_MultiSize>();
-        sizes.ConfigFilePath = "Lamps";
-        Write("StreamingAssets/Lamps.multisize", "m1;m1_big");
-        Host.PutPrefab("Lamps/m1_big", Model("m1_big"));
+        Sizes("m1;m1_big");
         ListPrefabs(2);
         TrackerHidesThenShows(viewer);
         Host.Send(viewer, "loadBiggerSize");
@@ -186,10 +189,7 @@ public class PrefabViewerTests : SceneTest
     [Fact]
     public void B5_ASwipeToAnotherModelBringsItsSizes()
     {
-        viewer.AddComponent<_T_MultiSize>().ConfigFilePath = "Lamps";
-        Write("StreamingAssets/Lamps.multisize", "m1;m1_big\nm2;m2_big");
-        Host.PutPrefab("Lamps/m1_big", Model("m1_big"));
-        Host.PutPrefab("Lamps/m2_big", Model("m2_big"));
+        Sizes("m1;m1_big\nm2;m2_big");
         ListPrefabs(2);
         TrackerHidesThenShows(viewer);
 

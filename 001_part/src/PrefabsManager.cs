@@ -62,6 +62,12 @@ public class PrefabsManager : MonoBehaviour {
   }
 
 
+  // If the folder's name is the empty string, the prefab is in the Resources folder 
+  private string completeName(string pathInsideResources, string prefabName) {
+    return pathInsideResources != string.Empty ? pathInsideResources + "/" + prefabName : prefabName;
+  }
+
+
   public virtual bool isLoaded(string prefabName) {
 
     Debug.Log("PrefabsManager - [Is Loaded Prefab?] -> " + prefabName + " -> " + isLoadedPrefab[prefabName]);
@@ -79,8 +85,7 @@ public class PrefabsManager : MonoBehaviour {
     // throwing in isLoaded.
     isLoadedPrefab[prefabName] = false;
 
-    // If the folder's name is the empty string, the prefab is in the Resources folder 
-    string prefabCompleteName = pathInsideResources != string.Empty ? pathInsideResources + "/" + prefabName : prefabName;
+    string prefabCompleteName = completeName(pathInsideResources, prefabName);
 
     // Resources.Load returns null when nothing exists at the path; an asset of another type makes
     // this cast throw.
@@ -148,7 +153,7 @@ public class PrefabsManager : MonoBehaviour {
 
     Debug.Log("PrefabsManager - [Loading Auxiliar Prefab] -> " + prefabName);
 
-    GameObject prefab = (GameObject) Resources.Load(pathInsideResources != string.Empty ? pathInsideResources + "/" + prefabName : prefabName);
+    GameObject prefab = (GameObject) Resources.Load(completeName(pathInsideResources, prefabName));
 
     // If the prefab has been found
     if (prefab != null) {
