@@ -206,8 +206,7 @@ public class BundleViewerTests : SceneTest
         ListBundles();
         ShowOrHideGameObject.hideObject(viewer);
 
-        Host.Frame();
-        Host.Frame();
+        Host.Frames(3);
         Assert.Equal(2, Host.Logs.Count(l => l.Message == "AssetBundleWillLoad is called"));
         Assert.Equal(2, Host.Logs.Count(l => l.Message == "AssetBundleDidLoad is called"));
         Assert.Equal(200 - 5, Host.Gui.Last(d => d.Texture == loading.progressBarFull).Rect.width);

@@ -9,7 +9,7 @@ public class TouchTests : SceneTest
     readonly GUIStateManager state;
 
     // The object at the origin shows at the screen's centre (512, 384); the screen is at 132 dpi,
-    // so the dpi correction of the rotation is 264 / 132 = 2.
+    // so the dpi correction of the rotation is 264 / 132 = 2. Portrait turns 0.15 degrees a pixel.
     public TouchTests()
     {
         MainCamera();
@@ -30,14 +30,14 @@ public class TouchTests : SceneTest
 
         Drag(450, 500, 20, 0);
         Assert.True(state.isRotating);
-        Assert.Equal(360 - 20 * 0.1f * 2, target.transform.eulerAngles.y, 3);
+        Assert.Equal(360 - 20 * 0.15f * 2, target.transform.eulerAngles.y, 3);
 
         Host.Frame(0.1f, Host.Touch(470, 500, TouchPhase.Ended));
         Assert.False(state.isRotating);
 
         Drag(600, 500, 20, 0);
         Drag(600, 500, 20, 0);
-        Assert.Equal(2 * 20 * 0.1f * 2 - 4, target.transform.eulerAngles.y, 3);
+        Assert.Equal(2 * 20 * 0.15f * 2 - 6, target.transform.eulerAngles.y, 3);
     }
 
     [Fact]
@@ -49,7 +49,7 @@ public class TouchTests : SceneTest
 
         Drag(600, 500, 20, 0);
 
-        float radians = 2 * MathF.PI / 180;
+        float radians = 3 * MathF.PI / 180;
         Assert.True(target.transform.position == new Vector3(5 - 5 * MathF.Cos(radians), 0, 5 * MathF.Sin(radians)));
     }
 
@@ -72,22 +72,32 @@ public class TouchTests : SceneTest
         upDown.controller = Host.Object("Controller").transform;
         upDown.downLimitPlane = Host.Object("Down").transform;
         upDown.upLimitPlane = Host.Object("Up").transform;
-        upDown.downLimitPlane.position = new Vector3(0, 5, 0);
-        upDown.upLimitPlane.position = new Vector3(0, -5, 0);
+        upDown.downLimitPlane.position = new Vector3(0, -5, 0);
+        upDown.upLimitPlane.position = new Vector3(0, 5, 0);
 
         Drag(450, 500, 20, 0);
-        Assert.Equal(358, target.transform.eulerAngles.y, 3);
+        Assert.Equal(357, target.transform.eulerAngles.y, 3);
+        Host.Frame(0.1f, Host.Touch(470, 500, TouchPhase.Ended, 10));
+        Assert.Equal(355.5f, target.transform.eulerAngles.y, 3);
 
         Drag(450, 500, 0, 20);
         Assert.True(upDown.controller.position == new Vector3(0, 0, -10));
         Drag(450, 500, 0, -20);
         Assert.True(upDown.controller.position == Vector3.zero);
 
-        upDown.downLimitPlane.position = new Vector3(0, -1, 0);
+        upDown.downLimitPlane.position = new Vector3(0, 1, 0);
         Drag(450, 500, 0, 20);
         Assert.True(upDown.controller.position == Vector3.zero);
         Drag(450, 500, 0, -20);
         Assert.True(upDown.controller.position == new Vector3(0, 0, 10));
+
+        upDown.downLimitPlane.position = new Vector3(0, -5, 0);
+        upDown.upLimitPlane.position = new Vector3(0, -1, 0);
+        Drag(450, 500, 0, -20);
+        Assert.True(upDown.controller.position == new Vector3(0, 0, 10));
+        Host.Orientation = DeviceOrientation.PortraitUpsideDown;
+        Drag(450, 500, 0, 20);
+        Assert.True(upDown.controller.position == Vector3.zero);
     }
 
     [Fact]

@@ -189,6 +189,7 @@ public class AllInOneWindow {
         assetBundlesManager.StartCoroutine_Auto(assetBundlesManager.loadAssetBundleWithName(currentName));
         if (nextName != string.Empty) assetBundlesManager.StartCoroutine_Auto(assetBundlesManager.loadAssetBundleWithName(nextName));
         if (previousName != string.Empty) assetBundlesManager.StartCoroutine_Auto(assetBundlesManager.loadAssetBundleWithName(previousName));
+        assetBundleIsLoading = true;
         self.hide(PREV_ELEMENT);
         self.hide(NEXT_ELEMENT);
         self.hide(CURRENT_ELEMENT);
@@ -237,8 +238,8 @@ public class AllInOneWindow {
         entry.setHidden(true);
     }
     /// <summary>
-    /// Applies the window's hidden flag to the loaded object. The bundle must still be in the
-    /// window, since the entry lookup returns null otherwise.
+    /// Applies the window's hidden flag to the loaded object. A bundle that a jump dropped from the
+    /// window while it loaded has no entry, and stays hidden.
     /// </summary>
     private void updateAssetHiddenStatus(string bundleName) {
         AllInOneWindow self = this;
@@ -246,7 +247,7 @@ public class AllInOneWindow {
             UnityEngine.GameObject asset = assetBundlesManager.getAssetFromBundle(bundleName);
             if (asset != null) {
                 NameAndHiddenStruct entry = self.getNameAndHiddenFromWindow(bundleName);
-                if (entry.isHidden()) {
+                if (entry == null || entry.isHidden()) {
                     UnityEngine.Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition("hideObject -> ", asset.name));
                     ShowOrHideGameObject.hideObject(asset);
                 } else {
@@ -289,9 +290,9 @@ public class AllInOneWindow {
         System.IO.StreamReader reader = new System.IO.StreamReader(filePath);
         string text = reader.ReadToEnd();
         reader.Close();
-        // Splits on newline only: a trailing newline gives an empty last name, and carriage
-        // returns from CRLF files stay on each name.
-        string[] lines = text.Split(new char[]{"\n"[0]});
+        // Splits on both line endings and drops empty lines, so CRLF files and a trailing newline
+        // give only the names.
+        string[] lines = text.Split(new char[]{"\r"[0], "\n"[0]}, System.StringSplitOptions.RemoveEmptyEntries);
         foreach (string line in lines) UnityEngine.Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition("-------------------------------------> ", line));
         return lines;
     }

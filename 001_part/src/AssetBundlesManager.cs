@@ -44,15 +44,15 @@ public class AssetBundlesManager : MonoBehaviour {
 		bundleName += ".unity3d";
 		WWW download = null;
 		
-		// Only iOS and the desktop editors get a path; on any other platform uri stays null and
-		// the Replace call below throws.
-		if(Application.platform == RuntimePlatform.IPhonePlayer)
-		{
-			uri= "file://" + Application.dataPath + "/Raw/AssetBundles/" + bundleName;
-		}
-		else if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
+		// The desktop editors read from StreamingAssets; every other platform from the Raw folder,
+		// where iOS keeps the streaming assets and where the viewer reads its list.
+		if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
 		{
 			uri= "file://" + Application.dataPath + "/StreamingAssets/AssetBundles/" + bundleName;	
+		}
+		else
+		{
+			uri= "file://" + Application.dataPath + "/Raw/AssetBundles/" + bundleName;
 		}
 		// Spaces in the data path would make the file URI invalid, so they are escaped.
 		uri = uri.Replace(" ", "%20");
@@ -78,7 +78,7 @@ public class AssetBundlesManager : MonoBehaviour {
 			AssetBundleRequest bundleRequest = assetBundle.LoadAsync(bundleName, typeof(System.Object));
 			yield return bundleRequest;
 			
-			if(bundleRequest != null)
+			if(bundleRequest.asset != null)
 			{
 				GameObject instance = (GameObject)(UnityEngine.Object)Instantiate(bundleRequest.asset);
 				addLoadedAsset(bundleName, instance);
@@ -130,15 +130,14 @@ public class AssetBundlesManager : MonoBehaviour {
 		
 			assetBundle.Unload(false);
 			Debug.Log("====================================================== Sync Instantiated! [" + bundleName + "]");
-			// The next queued bundle starts only here; when the bundle is null this call never
-			// happens and the queue stalls.
-			AssetBundlesStaticLoader.bundleLoadingDidFinish();
 			Resources.UnloadUnusedAssets();
 		}
 		else
 		{		
 			Debug.Log("AssetBundle (sync loading) is null: " + bundleName);
 		}
+		// The next queued bundle starts here, whether this one loaded or not.
+		AssetBundlesStaticLoader.bundleLoadingDidFinish();
 		downloadBundle.Dispose();
 	}
 	

@@ -17,6 +17,8 @@ public class AssetBundlesStaticLoader  {
 	private static UnityScript.Lang.Array managerQueue = new UnityScript.Lang.Array();
 	[System.NonSerializedAttribute]
 	private static UnityScript.Lang.Array namesQueue = new UnityScript.Lang.Array();
+	[System.NonSerializedAttribute]
+	private static bool bundleIsLoading;
 	
 	private static void pushToQueue(string bundleName, AssetBundlesManager bundleManager)
 	{
@@ -43,15 +45,13 @@ public class AssetBundlesStaticLoader  {
 	public static void addToSyncLoadQueue(string bundleName, AssetBundlesManager bundleManager)
 	{
 		Debug.Log("-------------------------------------------------------------- addToSyncLoadQueue: " + bundleName);
-		// Checked before the push: an empty queue means nothing is loading, so this request has to
-		// start the chain.
-		var loadingNow = queueIsEmpty();
+		// Entries are shifted off as soon as they start loading, so the queue being empty does not
+		// mean nothing is loading: only when no load is running does this request start the chain.
+		var loadingNow = !bundleIsLoading;
 		pushToQueue(bundleName, bundleManager);
 		if(loadingNow)
 		{
 			Debug.Log("First element loaded -> " + bundleName);
-			// The entry is shifted off as soon as loading starts, so an empty queue means "nothing
-			// left waiting", not "nothing running".
 			loadBundleFromQueue();
 		}
 		
@@ -63,6 +63,7 @@ public class AssetBundlesStaticLoader  {
 		UnityScript.Lang.Array arrayPopped = popFromQueue();
 		var bundleName = (string)arrayPopped[BUNDLE_NAME_IN_ARRAY];
 		var managerComp = (AssetBundlesManager)arrayPopped[BUNDLE_MANAGER_IN_ARRAY];
+		bundleIsLoading = true;
 		managerComp.StartCoroutine(managerComp.startSyncLoadingBundle(bundleName));
 	}
 	
@@ -82,6 +83,7 @@ public class AssetBundlesStaticLoader  {
 			loadBundleFromQueue();
 		}else
 		{
+			bundleIsLoading = false;
 			Debug.Log("No more elements on the queue -> " + namesQueue.length);
 		}
 	}

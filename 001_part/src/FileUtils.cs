@@ -44,9 +44,9 @@ public class FileUtils {
 			fileContents = file;
 		}
 
-		// Splits on newline only, so Windows line endings leave a trailing carriage return on each
-		// line.
-		string[] line = fileContents.Split("\n"[0]);
+		// Splits on both line endings and drops empty lines, so CRLF files and a trailing newline
+		// give only the lines of text.
+		string[] line = fileContents.Split(new char[]{"\r"[0], "\n"[0]}, System.StringSplitOptions.RemoveEmptyEntries);
 		return line;
 	}
 

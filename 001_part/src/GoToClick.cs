@@ -43,15 +43,18 @@ public class GoToClick : BaseGameObjectScript {
         
         this.markerFound = true;
         
-        if (self.audioSourceNameContains("Run")) {
+        if (this.SCRIPT_DID_START && self.audioSourceNameContains("Run")) {
             this.transform.animation.Play("run");
         } else {
             this.transform.animation.Play("idle");
         }
         
-        // Restarts the clip from the beginning instead of where it stopped.
-        this.audioSource.time = 0;
-        this.audioSource.Play();
+        // Restarts the clip from the beginning instead of where it stopped. Before Start there is
+        // no audio source yet; Start plays it then.
+        if (this.SCRIPT_DID_START) {
+            this.audioSource.time = 0;
+            this.audioSource.Play();
+        }
     }
     
     public virtual void onMarkerLost() {
@@ -72,8 +75,7 @@ public class GoToClick : BaseGameObjectScript {
     }
 
     /// <summary>
-    /// The marker callbacks may fire before this, which is why onMarkerLost checks
-    /// SCRIPT_DID_START.
+    /// The marker callbacks may fire before this, which is why they check SCRIPT_DID_START.
     /// </summary>
     public virtual void Start() {
         this.audioSource = (AudioSource) this.gameObject.AddComponent("AudioSource");
@@ -84,7 +86,7 @@ public class GoToClick : BaseGameObjectScript {
         this.audioSource.loop = true;
         
         if (this.markerFound) {
-            this.audioSource.Stop();
+            this.audioSource.Play();
         }
         
         this.SCRIPT_DID_START = true;

@@ -473,8 +473,8 @@ public class HorizontalMenu : BaseGameObjectScript
       if (rowClicked)
       {
         Debug.Log("Player clicked on row " + row);
-        // The choice is only recorded here; painting or part swapping happens in
-        // updateScrollWindow when the touch ends, and only if that touch ends inside the window.
+        // The choice is only recorded here; painting or part swapping happens in the next
+        // updateScrollWindow, since Update has already seen the finger lift in this frame.
         buttonFromMenuSelected = row;
       }
       buttonRect.x = buttonRect.x + (rowSize.x + marginBetweenButtons);
@@ -484,6 +484,17 @@ public class HorizontalMenu : BaseGameObjectScript
   
   public virtual void updateScrollWindow()
   {
+    bool hasSelection = buttonFromMenuSelected > -1;
+    if (hasSelection)
+    {
+      Debug.Log("Player selected row " + buttonFromMenuSelected);
+      bool isMaterialsMenu = IS_MATERIALS_MENU;
+      if (isMaterialsMenu)
+        paintWithMaterial((Material)materialsList[buttonFromMenuSelected]);
+      else
+        changeToPart((int)buttonFromMenuSelected);
+      buttonFromMenuSelected = -1;
+    }
     // Inertia runs only when there is not exactly one touch; two or more fingers never drag the
     // list.
     bool notSingleTouch = Input.touchCount != 1;
@@ -493,13 +504,12 @@ public class HorizontalMenu : BaseGameObjectScript
       if (isScrolling)
       {
         // progress starts at 0 and goes up as time passes; Lerp clamps it, so the velocity reaches
-        // 0 after inertiaDuration. The stop test below compares progress with inertiaDuration
-        // itself.
+        // 0 after inertiaDuration, when progress reaches 1.
         float progress = (Time.time - timeTouchPhaseEnded) / inertiaDuration;
         float currentVelocity = Mathf.Lerp(scrollVelocity, 0, progress);
-        // Inertia moves scrollPosition.y, while dragging moves scrollPosition.x.
-        scrollPosition.y = scrollPosition.y + (float)currentVelocity * Time.deltaTime;
-        bool inertiaFinished = !(progress < inertiaDuration);
+        // Inertia moves scrollPosition.x, as dragging does.
+        scrollPosition.x = scrollPosition.x + (float)currentVelocity * Time.deltaTime;
+        bool inertiaFinished = !(progress < 1);
         if (inertiaFinished)
           scrollVelocity = 0;
       }
@@ -576,26 +586,12 @@ public class HorizontalMenu : BaseGameObjectScript
               bool ended = touch.phase == TouchPhase.Ended;
               if (ended)
               {
-                bool hasSelection = buttonFromMenuSelected > -1;
-                if (hasSelection)
-                {
-                  Debug.Log("Player selected row " + buttonFromMenuSelected);
-                  bool isMaterialsMenu = IS_MATERIALS_MENU;
-                  if (isMaterialsMenu)
-                    paintWithMaterial((Material)materialsList[buttonFromMenuSelected]);
-                  else
-                    changeToPart((int)buttonFromMenuSelected);
-                  buttonFromMenuSelected = -1;
-                }
-                else
-                {
-                  // A release with a vertical delta under 10 px keeps the previous velocity, and
-                  // the inertia clock still restarts.
-                  bool isSwipe = !((float)Mathf.Abs(touch.deltaPosition.y) < 10);
-                  if (isSwipe)
-                    scrollVelocity = touch.deltaPosition.y / touch.deltaTime;
-                  timeTouchPhaseEnded = Time.time;
-                }
+                // A release with a vertical delta under 10 px keeps the previous velocity, and
+                // the inertia clock still restarts.
+                bool isSwipe = !((float)Mathf.Abs(touch.deltaPosition.y) < 10);
+                if (isSwipe)
+                  scrollVelocity = touch.deltaPosition.y / touch.deltaTime;
+                timeTouchPhaseEnded = Time.time;
               }
             }
           }

@@ -77,6 +77,7 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	private int rightListMargin = 32;
 	private float marginBetweenButtons;
 	private int buttonFromMenuSelected = -1;
+	private Vector2 m_TouchPosition;
 	
 	private float animDuration = 1f;
 	
@@ -495,6 +496,20 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	//------------------------------------------------------------------------------
 	public virtual void updateScrollWindow(){
 		
+		// A button clicked during OnGUI is only recorded, after Update has seen the finger lift in
+		// that frame; the paint or part change happens here on the next frame, and the selection
+		// is then cleared so it fires once.
+		if(buttonFromMenuSelected>-1){
+			Debug.Log("Player selected row "+buttonFromMenuSelected);
+			if(IS_MATERIALS_MENU){
+				paintWithMaterialAtIndex(buttonFromMenuSelected);
+			}
+			else{
+				changeToPart(buttonFromMenuSelected);
+			}
+			buttonFromMenuSelected = -1;
+		}
+		
 		if (Input.touchCount != 1) {
 			
 			if (scrollVelocity != 0) {
@@ -506,11 +521,10 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 				
 				float frameVelocity = Mathf.Lerp(scrollVelocity*9, 0, t);
 				
-				scrollPosition.y+= frameVelocity * Time.deltaTime;
+				scrollPosition.x+= frameVelocity * Time.deltaTime;
 				
-				// t is already divided by inertiaDuration, so this stops once t reaches 0.5, i.e.
-				// a quarter second after release with the current 0.5 s duration.
-				if (t >= inertiaDuration) {
+				// The velocity has reached 0 once t reaches 1.
+				if (t >= 1) {
 					scrollVelocity = 0;
 				}
 			}
@@ -518,9 +532,6 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 		}else{
 			
 			Touch touch = Input.touches[0];
-			
-			Vector2 m_TouchPosition = new Vector2(0.0f, 0.0f);
-			
 			
 			// Touch positions have their origin at the bottom left while IMGUI rects use the top
 			// left, so y is flipped before testing against windowRect.
@@ -581,37 +592,19 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 					
 				} else if (touch.phase == TouchPhase.Ended) {
 					
-					// A button clicked during OnGUI is only recorded; the paint or part change
-					// happens here when the finger lifts, and the selection is then cleared so it
-					// fires once.
-					if(buttonFromMenuSelected>-1){
-						Debug.Log("Player selected row "+buttonFromMenuSelected);
-						if(IS_MATERIALS_MENU){
-							paintWithMaterialAtIndex(buttonFromMenuSelected);
-						}
-						else{
-							changeToPart(buttonFromMenuSelected);
-						}
-						buttonFromMenuSelected = -1;
-					}
-					else{
-						// m_TouchPosition is a local reset to zero on every call, so here it is
-						// always zero and delta is just the touch's x coordinate.
-						float delta = m_TouchPosition.x - touch.position.x;
+					// m_TouchPosition holds where this touch began, so delta is the drag's length
+					// along x, its sign the direction.
+					float delta = m_TouchPosition.x - touch.position.x;
+					
+					if ( Mathf.Abs(delta) >= 10) {
 						
-						delta = Mathf.Abs(delta);
-						
-						if ( delta >= 10) {
-							
-							// Releases closer than 10 pixels give no inertia; scrollVelocity keeps
-							// its prior value.
-							scrollVelocity = delta * touch.deltaTime * 4;
-							
-						}
-						
-						timeTouchPhaseEnded = Time.time;
+						// Releases closer than 10 pixels give no inertia; scrollVelocity keeps
+						// its prior value.
+						scrollVelocity = delta * touch.deltaTime * 4;
 						
 					}
+					
+					timeTouchPhaseEnded = Time.time;
 				}
 			}
 			else{

@@ -78,7 +78,7 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 		//Single value representing touch deltas (x, y)
 		float xYdelta = Mathf.Abs(touch.deltaPosition.y) + Mathf.Abs(touch.deltaPosition.x);
 		
-		object touchToRotation = null;
+		object touchToRotation = TOUCH_TO_ROTATION_LANDSCAPE;
 		//depending on device orientation, the TouchToRotation value will have different values
 		if (deviceOrientation == DeviceOrientation.LandscapeLeft){
 			lastOrientation = deviceOrientation;
@@ -100,8 +100,8 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 			deviceOrientation = lastOrientation;
 		}
 		
-		// Speed always uses the landscape factor, whatever touchToRotation was set to above.
-		float incRotation = xYdelta*TOUCH_TO_ROTATION_LANDSCAPE; //speed
+		// Speed uses the factor of the orientation set above; face up or down keeps the landscape one.
+		float incRotation = xYdelta*(float)touchToRotation; //speed
 		if (invertRotationDirection)
 			incRotation = -incRotation;
 		
@@ -116,10 +116,11 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 		object touchDirection = null;
 
 		// On Ended the stored move values are reused instead of reading the final delta, so the
-		// last direction persists.
-		if (end)
+		// last direction persists; they are cleared once used.
+		if (end) {
 			touchDirection = getTouchDirection();
-		else
+			resetMoveIndicators();
+		} else
 			touchDirection = detectMoveDirection(touch);
 
 		Quadrant quadrant = detectQuadrantTouched(touch);
@@ -150,13 +151,13 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 		if (controller != null && downLimitPlane != null && upLimitPlane != null) {
 			
 			
-			// The down check comes first, so when the controller is both above the down plane and
-			// below the up plane only the down limit is flagged.
-			if (controller.transform.position.y >= downLimitPlane.transform.position.y){
+			// At or below the down plane only moving down is blocked; at or above the up plane only
+			// moving up.
+			if (controller.transform.position.y <= downLimitPlane.transform.position.y){
 				checkDownLimit = true;
 				checkUpLimit = false;
 			}
-			else if (controller.transform.position.y <= upLimitPlane.transform.position.y){
+			else if (controller.transform.position.y >= upLimitPlane.transform.position.y){
 				checkDownLimit = false;
 				checkUpLimit = true;
 			}
@@ -238,10 +239,6 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 			//store if swipe is right or left
 			bool isSwippeRight = (globalMoveX > 0);
 			
-			// Move values are cleared after every decision, so each frame is judged only by its
-			// own delta.
-			resetMoveIndicators();
-			
 			if (isSwippeRight)
 				return TouchDirection.LeftToRight;
 			else
@@ -252,8 +249,6 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 			//swippe top bottom or bottom top
 			//store if swipe is right or left
 			bool isSwippeTop = (globalMoveY > 0);
-			
-			resetMoveIndicators(); 
 			
 			// Positive y is reported as TopToBottom.
 			if (isSwippeTop)
@@ -362,14 +357,13 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 				toDo = ActionToDo.MoveUp;
 		}
 
-		// These orientations swap right and left; any other action, including MoveUp and MoveDown,
-		// becomes MoveRight here.
+		// These orientations swap right and left; MoveUp and MoveDown stay as they are.
 		if (lastOrientation == DeviceOrientation.PortraitUpsideDown){
-			toDo = (toDo == ActionToDo.MoveRight)? ActionToDo.MoveLeft : ActionToDo.MoveRight;
+			toDo = (toDo == ActionToDo.MoveRight)? ActionToDo.MoveLeft : (toDo == ActionToDo.MoveLeft)? ActionToDo.MoveRight : toDo;
 		}
 
 		else if (lastOrientation == DeviceOrientation.LandscapeRight){
-			toDo = (toDo == ActionToDo.MoveRight)? ActionToDo.MoveLeft : ActionToDo.MoveRight;
+			toDo = (toDo == ActionToDo.MoveRight)? ActionToDo.MoveLeft : (toDo == ActionToDo.MoveLeft)? ActionToDo.MoveRight : toDo;
 		}
 		
 		return toDo;

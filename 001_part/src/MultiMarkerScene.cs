@@ -53,10 +53,9 @@ public class MultiMarkerScene : BaseGameObjectScript
 		// Children are told first, while the scene is still visible and parented here.
 		SceneGameObject.BroadcastMessage( "onMarkerLost", null, SendMessageOptions.DontRequireReceiver );
 		
-		ShowOrHideGameObject.hideObject(SceneGameObject);
 		Transform parentTransform = SceneGameObject.transform.parent;
-		// Only detaches when still parented to this marker, so a scene already taken by another
-		// marker stays where it is.
+		// Only hides and detaches when still parented to this marker, so a scene already taken by
+		// another marker stays where it is, shown.
 		if( parentTransform == gameObject.transform ){
 			SceneGameObject.transform.parent = null;
 			ShowOrHideGameObject.hideObject(SceneGameObject);

@@ -64,15 +64,15 @@ public class PrefabsUtils : MonoBehaviour
 		loadPrefab(pathInsideResources, prefabName);
 		GameObject theprefab = getPrefab(prefabName);
 		
-		// If the prefab could not be loaded, theprefab is null and is passed to Instantiate as is.
-		return (GameObject) Instantiate(theprefab);
+		// If the prefab could not be loaded, theprefab is null and so is the copy.
+		return theprefab != null ? (GameObject) Instantiate(theprefab) : null;
 	}
 
 	public static GameObject newInstanceOfPrefabAsChildOfObject(string pathInsideResources, string prefabName, GameObject parentObject){
 		loadPrefab(pathInsideResources, prefabName);
 		GameObject theprefab = getPrefab(prefabName);
 		
-		GameObject child = (GameObject) Instantiate(theprefab);
+		GameObject child = theprefab != null ? (GameObject) Instantiate(theprefab) : null;
 		if (theprefab !=null){
 			// The prefab's local values are read first and set again after parenting, since
 			// changing the parent keeps world values and would alter them.

@@ -173,7 +173,7 @@ public class RotateOneObject : BaseGameObjectScript
 		// 0.1 per pixel.
 		float touchLength = ( Mathf.Abs(touch.deltaPosition.y) + Mathf.Abs(touch.deltaPosition.x) );
 		
-		object TOUCH_TO_ROTATION = null;
+		object TOUCH_TO_ROTATION = this.TOUCH_TO_ROTATION_LANDSCAPE;
 		
 		if(currentOrientation == DeviceOrientation.LandscapeLeft){
 			lastOrientation = currentOrientation;
@@ -195,8 +195,8 @@ public class RotateOneObject : BaseGameObjectScript
 			currentOrientation = lastOrientation;
 		}	
 		
-		// The landscape factor is applied in every orientation.
-		float degrees = touchLength * TOUCH_TO_ROTATION_LANDSCAPE;
+		// The factor of the orientation set above; face up or down keeps the landscape one.
+		float degrees = touchLength * (float)TOUCH_TO_ROTATION;
 		if(invertRotationDirection){
 			degrees = - degrees;
 		}
