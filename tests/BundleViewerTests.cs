@@ -41,6 +41,24 @@ public class BundleViewerTests : SceneTest
         Assert.Equal(viewer.transform, Loaded("b0").transform.parent);
         Assert.Equal(new Vector3(2, 2, 2), Loaded("b0").transform.localScale);
         Assert.True(ShowOrHideGameObject.isObjectHidden(Loaded("b1")));
+        int At(string text) => Host.Logs.FindIndex(l => l.Message.Contains(text));
+        Assert.True(At("Sync Instantiated! [b0]") < At("/b1.unity3d"));
+    }
+
+    [Fact]
+    public void A1_OffTheEditorsBundlesComeFromRawAndCRLFLinesNameJustTheBundles()
+    {
+        Host.Platform = RuntimePlatform.Android;
+        Write("Raw/Lamps.allinone", "b0\r\nb1\r\nb2\r\n");
+        foreach (string name in new[] { "b0", "b1", "b2" })
+        {
+            Write($"Raw/AssetBundles/{name}.unity3d", name);
+            Host.PutBundleAsset(name, Model(name));
+        }
+        TrackerHidesThenShows(viewer);
+
+        Assert.Equal(new[] { "b0(Clone)" }, Shown(viewer));
+        Assert.Equal(3, allInOne.getTotalNumOfModels());
     }
 
     [Fact]
@@ -51,6 +69,7 @@ public class BundleViewerTests : SceneTest
 
         Assert.Contains(Host.Logs, l => l.Message == "AssetBundle (sync loading) is null: b0");
         Assert.Empty(Shown(viewer));
+        Assert.NotNull(Loaded("b1"));
     }
 
     [Fact]
@@ -166,6 +185,39 @@ public class BundleViewerTests : SceneTest
         allInOne.showObjectWhenButton(0);
         Host.Frames(2);
 
+        Assert.Equal(new[] { "b0(Clone)" }, Shown(viewer));
+    }
+
+    [Fact]
+    public void A4_AnArrowClickRightAfterAJumpWaitsForItsLoads()
+    {
+        ListBundles();
+        TrackerHidesThenShows(viewer);
+        Texture arrow = images.getRightArrowTexture();
+        Host.Drawn right = Button(arrow);
+
+        allInOne.showObjectWhenButton(1);
+        Host.Click(right);
+        Host.Frames(30);
+        Assert.Empty(Host.Errors);
+        Assert.Equal(new[] { "b1(Clone)" }, Shown(viewer));
+
+        Host.Click(Host.Gui.Last(d => d.Texture == arrow));
+        Host.Frames(30);
+        Assert.Equal(new[] { "b2(Clone)" }, Shown(viewer));
+    }
+
+    [Fact]
+    public void A4_AJumpDuringABackgroundLoadLeavesThatModelHidden()
+    {
+        ListBundles();
+        TrackerHidesThenShows(viewer);
+
+        Swipe(-250);
+        allInOne.showObjectWhenButton(0);
+        Host.Frames(30);
+
+        Assert.Empty(Host.Errors);
         Assert.Equal(new[] { "b0(Clone)" }, Shown(viewer));
     }
 

@@ -1,4 +1,5 @@
 // Jobs G1-G3: the scene chosen for the device, the scene switch and the device classes.
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +20,7 @@ public class DeviceTests : SceneTest
 
         Assert.Equal(new[] { scene }, Host.LevelsAsked);
         Assert.Equal(antiAliasing, QualitySettings.antiAliasing);
+        Assert.Equal(platform == RuntimePlatform.Android, Host.JavaCalls.Any());
     }
 
     [Fact]

@@ -49,6 +49,7 @@ public class MarkerSceneTests : SceneTest
         Host.Send(markerB, "onMarkerFound");
         Host.Send(markerA, "onMarkerLost");
         Assert.Same(markerB.transform, scene.transform.parent);
+        Assert.False(ShowOrHideGameObject.isObjectHidden(scene));
     }
 
     GoToClick Walker(GameObject ground, int speed)
@@ -88,6 +89,21 @@ public class MarkerSceneTests : SceneTest
         Assert.Equal(3, walker.transform.position.x, 2);
         Assert.Equal("idle", Host.Playing(walker.animation));
         Assert.Equal("Idle", audio.clip.name);
+    }
+
+    [Fact]
+    public void F2_AMarkerFoundBeforeStartPlaysTheIdleSoundOnceStarted()
+    {
+        GameObject character = Character("Caganer");
+        var walker = character.AddComponent<GoToClick>();
+        walker.idleSound = Host.AudioClip("Idle");
+
+        Host.Send(character, "onMarkerFound");
+        Host.Frame();
+
+        AudioSource audio = walker.GetComponent<AudioSource>();
+        Assert.Same(walker.idleSound, audio.clip);
+        Assert.True(Host.IsPlaying(audio));
     }
 
     [Fact]

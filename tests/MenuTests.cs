@@ -57,9 +57,10 @@ public class MenuTests : SceneTest
         Assert.Equal(Vector3.zero, Scale(parts[2]));
         Assert.Equal(Vector3.zero, Scale(parts[3]));
 
+        // As on a device, the button reports the tap in OnGUI, after Update has seen the lift.
         Host.Click(Button(materialButtons[1]));
-        Host.Frame();
         LiftFingerOn(Window);
+        Host.Frame();
         Assert.Same(redSeat, seat.material);
         Assert.Same(red, back.material);
 

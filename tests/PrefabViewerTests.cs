@@ -43,9 +43,11 @@ public class PrefabViewerTests : SceneTest
     public void B1_TheFirstModelOfTheListShowsAndTheOthersAreHidden()
     {
         ListPrefabs(5);
+        Write("StreamingAssets/lamps.allinone", "m1\r\nm2\r\nm3\r\nm4\r\nm5\r\n");
         TrackerHidesThenShows(viewer);
 
         Assert.Equal(new[] { "m1(Clone)" }, Shown(viewer));
+        Assert.Equal(5, allInOne.getListOfPrefabsNames().Length);
         Assert.True(ShowOrHideGameObject.isObjectHidden(GameObject.Find("m3(Clone)")));
         Assert.Null(GameObject.Find("m4(Clone)"));
     }
@@ -148,6 +150,21 @@ public class PrefabViewerTests : SceneTest
         Host.JavaCall call = Assert.Single(Host.JavaCalls, c => c.Method == "openLampsList");
         Assert.Equal(new[] { "m1", "m2", "m3", "m4", "m5" }, (string[])call.Args[0]);
         Assert.Equal("Viewer", call.Args[1]);
+    }
+
+    [Fact]
+    public void B5_ASizeWithNoPrefabShowsNothingUntilTheDefaultComesBack()
+    {
+        Sizes("");
+        Write("StreamingAssets/Lamps.multisize", "m1;m1_gone");
+        ListPrefabs(2);
+        TrackerHidesThenShows(viewer);
+
+        Host.Send(viewer, "loadBiggerSize");
+        Assert.Empty(Shown(viewer));
+
+        Host.Send(viewer, "loadSmallerSize");
+        Assert.Equal(new[] { "m1(Clone)" }, Shown(viewer));
     }
 
     [Fact]

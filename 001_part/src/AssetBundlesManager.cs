@@ -124,9 +124,13 @@ public class AssetBundlesManager : MonoBehaviour {
 		if(assetBundle != null)
 		{
 			UnityEngine.Object asset = (UnityEngine.Object)assetBundle.Load(bundleName);
-			GameObject instance = (GameObject)UnityEngine.Object.Instantiate(asset);
-			addLoadedAsset(bundleName, instance);
-			BroadcastMessage("AssetBundlesManagerDidLoad", bundleName, SendMessageOptions.DontRequireReceiver);
+			// A bundle with no asset of its own name instantiates nothing, and the queue goes on.
+			if(asset != null)
+			{
+				GameObject instance = (GameObject)UnityEngine.Object.Instantiate(asset);
+				addLoadedAsset(bundleName, instance);
+				BroadcastMessage("AssetBundlesManagerDidLoad", bundleName, SendMessageOptions.DontRequireReceiver);
+			}
 		
 			assetBundle.Unload(false);
 			Debug.Log("====================================================== Sync Instantiated! [" + bundleName + "]");

@@ -48,9 +48,9 @@ public class LoopAnimationPlayer : BaseGameObjectScript{
 	virtual public bool detectTargetObjectTouched(){
 		bool isTheObjectTouched = false;
 		
-		// Assumes PlayButtonObject is assigned; only an ended touch whose ray hits the button
-		// collider counts.
-		if (PlayButtonObject.renderer.enabled){
+		// Without a PlayButtonObject nothing can be touched; only an ended touch whose ray hits
+		// the button collider counts.
+		if (PlayButtonObject != null && PlayButtonObject.renderer.enabled){
 			//check each touch
 			foreach (Touch touch in Input.touches){
 				if (touch.phase == TouchPhase.Ended){

@@ -71,9 +71,8 @@ public class PrefabsManager : MonoBehaviour {
   public virtual bool isLoaded(string prefabName) {
 
     Debug.Log("PrefabsManager - [Is Loaded Prefab?] -> " + prefabName + " -> " + isLoadedPrefab[prefabName]);
-    // A name never passed to loadPrefab has no entry, and unboxing that null to bool throws a
-    // NullReferenceException.
-    return (bool) isLoadedPrefab[prefabName];
+    // A name never passed to loadPrefab has no entry, and is not loaded.
+    return isLoadedPrefab[prefabName] != null && (bool) isLoadedPrefab[prefabName];
   }
 
 

@@ -277,7 +277,7 @@ public class _T_AllInOne : BaseGameObjectScript {
 			{
 				Drag();
 			}
-			else if (firstTouch.phase == TouchPhase.Ended || secondTouch.phase == TouchPhase.Ended) 
+			else if (firstTouch.phase == TouchPhase.Ended || secondTouch.phase == TouchPhase.Ended || firstTouch.phase == TouchPhase.Canceled || secondTouch.phase == TouchPhase.Canceled) 
 			{
 				DragEnded();
                 accumDeltaFirstTouch = 0;

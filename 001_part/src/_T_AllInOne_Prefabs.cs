@@ -329,12 +329,12 @@ public class _T_AllInOne_Prefabs : BaseGameObjectScript {
         // Both touches just started: nothing to do yet
       } else if (touchZero.phase == TouchPhase.Moved && touchOne.phase == TouchPhase.Moved) {
         Drag();
-      } else if (touchZero.phase == TouchPhase.Ended || touchOne.phase == TouchPhase.Ended) {
+      } else if (touchZero.phase == TouchPhase.Ended || touchOne.phase == TouchPhase.Ended || touchZero.phase == TouchPhase.Canceled || touchOne.phase == TouchPhase.Canceled) {
         DragEnded();
 
 
-        // Reset only when a finger ends; a gesture that never ends keeps accumulating into the
-        // next one.
+        // Reset only when a finger ends or is canceled; a gesture that never ends keeps
+        // accumulating into the next one.
         accumDeltaFirstTouch = accumDeltaSecondTouch = 0;
       }
     }

@@ -192,8 +192,8 @@ public class DeviceInspectorPlugin : MonoBehaviour
 	private static double getAndroidScreenInches() {
 		double size = 0;
 
-		// The thread must be attached to the JVM before the Java class is called; this runs on
-		// Android only.
+		// The thread must be attached to the JVM before the Java class is called; only
+		// isAndroidTablet calls this, and on Android only.
 		AndroidJNI.AttachCurrentThread();
 		AndroidJavaClass jc = new AndroidJavaClass("com.zenrerix.ar.icaganer.iCaganerMain");
 		size = jc.CallStatic<double>("getScreenSizeInches", new object[] { });
@@ -203,9 +203,8 @@ public class DeviceInspectorPlugin : MonoBehaviour
 	}
 
 	public static bool isAndroidTablet() {
-        double inches = getAndroidScreenInches();
-		// Seven inches or more counts as a tablet.
-		return (inches >= 7);
+		// Seven inches or more counts as a tablet; off Android there is no Java side to ask.
+		return isAndroid() && getAndroidScreenInches() >= 7;
 	}
 	
 	public static bool isAndroidHQSceneDevice() {
