@@ -19,12 +19,14 @@ public class BundleViewerTests : SceneTest
     }
 
     // Three bundles b0..b2 listed in StreamingAssets, each holding a model of that name.
-    void ListBundles(params string[] missing)
+    void ListBundles(params string[] missing) => ListBundlesIn("StreamingAssets", "b0\nb1\nb2", missing);
+
+    void ListBundlesIn(string folder, string list, params string[] missing)
     {
-        Write("StreamingAssets/Lamps.allinone", "b0\nb1\nb2");
+        Write($"{folder}/Lamps.allinone", list);
         foreach (string name in new[] { "b0", "b1", "b2" })
         {
-            if (!missing.Contains(name)) Write($"StreamingAssets/AssetBundles/{name}.unity3d", name);
+            if (!missing.Contains(name)) Write($"{folder}/AssetBundles/{name}.unity3d", name);
             Host.PutBundleAsset(name, Model(name));
         }
     }
@@ -49,12 +51,7 @@ public class BundleViewerTests : SceneTest
     public void A1_OffTheEditorsBundlesComeFromRawAndCRLFLinesNameJustTheBundles()
     {
         Host.Platform = RuntimePlatform.Android;
-        Write("Raw/Lamps.allinone", "b0\r\nb1\r\nb2\r\n");
-        foreach (string name in new[] { "b0", "b1", "b2" })
-        {
-            Write($"Raw/AssetBundles/{name}.unity3d", name);
-            Host.PutBundleAsset(name, Model(name));
-        }
+        ListBundlesIn("Raw", "b0\r\nb1\r\nb2\r\n");
         TrackerHidesThenShows(viewer);
 
         Assert.Equal(new[] { "b0(Clone)" }, Shown(viewer));

@@ -287,12 +287,7 @@ public class AllInOneWindow {
         return path;
     }
     private string[] getLinesOfTextForFile(string filePath) {
-        System.IO.StreamReader reader = new System.IO.StreamReader(filePath);
-        string text = reader.ReadToEnd();
-        reader.Close();
-        // Splits on both line endings and drops empty lines, so CRLF files and a trailing newline
-        // give only the names.
-        string[] lines = text.Split(new char[]{"\r"[0], "\n"[0]}, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] lines = FileUtils.getLinesOfTextForFile(filePath, FileUtils.TakeFileAs.StringWithPath);
         foreach (string line in lines) UnityEngine.Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition("-------------------------------------> ", line));
         return lines;
     }

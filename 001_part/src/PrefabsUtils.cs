@@ -72,8 +72,9 @@ public class PrefabsUtils : MonoBehaviour
 		loadPrefab(pathInsideResources, prefabName);
 		GameObject theprefab = getPrefab(prefabName);
 		
-		GameObject child = theprefab != null ? (GameObject) Instantiate(theprefab) : null;
+		GameObject child = null;
 		if (theprefab !=null){
+			child = (GameObject) Instantiate(theprefab);
 			// The prefab's local values are read first and set again after parenting, since
 			// changing the parent keeps world values and would alter them.
 			Vector3 localPosition = theprefab.transform.localPosition;
