@@ -12,7 +12,7 @@ public class AddPictureFrame : BaseGameObjectScript {
             // Only the phone frame is drawn here; the other frame textures are assigned but never
             // chosen by this method.
             img = PhoneFrame5;
-            UnityEngine.Rect screenRect = new UnityEngine.Rect((float)0, (float)0, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+            UnityEngine.Rect screenRect = new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height);
             // The aspect argument uses integer division, so it is 0 for portrait screens and 1 for
             // most landscape ones.
             UnityEngine.GUI.DrawTexture(screenRect, img, UnityEngine.ScaleMode.StretchToFill, true, (float)(UnityEngine.Screen.width / UnityEngine.Screen.height));

@@ -14,14 +14,12 @@ public class AllInOneAnimations : BasicAnimations {
     /// this.
     /// </summary>
     public virtual void showNextObjectAndHideCurrent(GameObjectAndStartingPosition nextObj, GameObjectAndStartingPosition currObj) {
-        AllInOneAnimations self = this;
-        self.hideObjectOnLeft(currObj);
-        self.showObjectFromRight(nextObj);
+        hideObjectOnLeft(currObj);
+        showObjectFromRight(nextObj);
     }
     public virtual void showPreviousObjectAndHideCurrent(GameObjectAndStartingPosition prevObj, GameObjectAndStartingPosition currObj) {
-        AllInOneAnimations self = this;
-        self.hideObjectOnRight(currObj);
-        self.showObjectFromLeft(prevObj);
+        hideObjectOnRight(currObj);
+        showObjectFromLeft(prevObj);
     }
     public virtual bool isRunning() => currentAnimation.isRunning;
     public virtual void setAnimationFollowingWallDirection(bool followingWall) => DragObjectFollowingWallDirection = followingWall;
@@ -31,18 +29,16 @@ public class AllInOneAnimations : BasicAnimations {
         UnityEngine.Debug.Log("finished To initial");
     }
     private void hideObjectOnLeft(GameObjectAndStartingPosition gobj) {
-        AllInOneAnimations self = this;
-        UnityEngine.Vector3 displacement = new UnityEngine.Vector3(-HIDING_DISPLACEMENT, (float)0, (float)0);
+        UnityEngine.Vector3 displacement = new UnityEngine.Vector3(-HIDING_DISPLACEMENT, 0, 0);
         // When not following the wall, the slide follows the on-screen horizontal for the current
         // orientation instead of world X.
         if (!DragObjectFollowingWallDirection) displacement = -HIDING_DISPLACEMENT * getCameraRightVector();
-        StartCoroutine_Auto(self.hideObjectWithDisplacementVector(gobj, displacement));
+        StartCoroutine_Auto(hideObjectWithDisplacementVector(gobj, displacement));
     }
     private void hideObjectOnRight(GameObjectAndStartingPosition gobj) {
-        AllInOneAnimations self = this;
-        UnityEngine.Vector3 displacement = new UnityEngine.Vector3(HIDING_DISPLACEMENT, (float)0, (float)0);
+        UnityEngine.Vector3 displacement = new UnityEngine.Vector3(HIDING_DISPLACEMENT, 0, 0);
         if (!DragObjectFollowingWallDirection) displacement = HIDING_DISPLACEMENT * getCameraRightVector();
-        StartCoroutine_Auto(self.hideObjectWithDisplacementVector(gobj, displacement));
+        StartCoroutine_Auto(hideObjectWithDisplacementVector(gobj, displacement));
     }
     /// <summary>
     /// Slides the object out by the given offset from its starting position, then hides it and
@@ -57,16 +53,14 @@ public class AllInOneAnimations : BasicAnimations {
         gobj.getGameObject().transform.localPosition = gobj.getStartingPosition();
     }
     private void showObjectFromLeft(GameObjectAndStartingPosition gobj) {
-        AllInOneAnimations self = this;
-        UnityEngine.Vector3 displacement = new UnityEngine.Vector3(-HIDING_DISPLACEMENT, (float)0, (float)0);
+        UnityEngine.Vector3 displacement = new UnityEngine.Vector3(-HIDING_DISPLACEMENT, 0, 0);
         if (!DragObjectFollowingWallDirection) displacement = -HIDING_DISPLACEMENT * getCameraRightVector();
-        self.showObjectFromDisplacementVector(gobj, displacement);
+        showObjectFromDisplacementVector(gobj, displacement);
     }
     private void showObjectFromRight(GameObjectAndStartingPosition gobj) {
-        AllInOneAnimations self = this;
-        UnityEngine.Vector3 displacement = new UnityEngine.Vector3(HIDING_DISPLACEMENT, (float)0, (float)0);
+        UnityEngine.Vector3 displacement = new UnityEngine.Vector3(HIDING_DISPLACEMENT, 0, 0);
         if (!DragObjectFollowingWallDirection) displacement = HIDING_DISPLACEMENT * getCameraRightVector();
-        self.showObjectFromDisplacementVector(gobj, displacement);
+        showObjectFromDisplacementVector(gobj, displacement);
     }
     /// <summary>
     /// Places the object at the offset position before making it visible, so it never flashes at

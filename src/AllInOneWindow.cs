@@ -32,11 +32,10 @@ public class AllInOneWindow {
     /// because the first model has no predecessor.
     /// </summary>
     public virtual void initWindowWithConfigAndGameObjectAndScale(string configFileName, UnityEngine.GameObject parentGameObj, float parentScale) {
-        AllInOneWindow self = this;
         ParentGameObject = parentGameObj;
         ScaleAllModelsBy = parentScale;
         ConfigurationFileName = configFileName;
-        self.fillListOfPrefabsNames();
+        fillListOfPrefabsNames();
         assetBundlesManager = (AssetBundlesManager)ParentGameObject.AddComponent(typeof(AssetBundlesManager));
         indexObjectShown = 0;
         string currentName = listOfPrefabsNames[indexObjectShown];
@@ -49,9 +48,9 @@ public class AllInOneWindow {
         windowOfLoadedAssets[PREV_ELEMENT] = new NameAndHiddenStruct(previousName, true);
         assetBundlesManager.syncLoadAssetBundleWithName(currentName);
         assetBundlesManager.syncLoadAssetBundleWithName(nextName);
-        self.hide(PREV_ELEMENT);
-        self.hide(NEXT_ELEMENT);
-        self.hide(CURRENT_ELEMENT);
+        hide(PREV_ELEMENT);
+        hide(NEXT_ELEMENT);
+        hide(CURRENT_ELEMENT);
         windowInitialized = true;
     }
     /// <summary>
@@ -61,7 +60,6 @@ public class AllInOneWindow {
     /// ready or a bundle was still loading.
     /// </summary>
     public virtual bool nextWindowElement() {
-        AllInOneWindow self = this;
         bool canMove = hasNext();
         if (windowInitialized) {
             // Only one background load at a time; a move is refused until
@@ -82,8 +80,8 @@ public class AllInOneWindow {
                     assetBundlesManager.StartCoroutine_Auto(assetBundlesManager.loadAssetBundleWithName(newNextName));
                     assetBundleIsLoading = true;
                 } else windowOfLoadedAssets[NEXT_ELEMENT] = new NameAndHiddenStruct(string.Empty, true);
-                self.hide(PREV_ELEMENT);
-                self.show(CURRENT_ELEMENT);
+                hide(PREV_ELEMENT);
+                show(CURRENT_ELEMENT);
                 if (allInOneAnimations != null) {
                     UnityEngine.GameObject currentObject = assetBundlesManager.getAssetFromBundle(currentName);
                     UnityEngine.GameObject nextObject = assetBundlesManager.getAssetFromBundle(nextName);
@@ -104,7 +102,6 @@ public class AllInOneWindow {
     /// previous starts loading.
     /// </summary>
     public virtual bool prevWindowElement() {
-        AllInOneWindow self = this;
         bool canMove = hasPrevious();
         if (windowInitialized) {
             if (canMove && !assetBundleIsLoading) {
@@ -121,8 +118,8 @@ public class AllInOneWindow {
                     assetBundlesManager.StartCoroutine_Auto(assetBundlesManager.loadAssetBundleWithName(newPreviousName));
                     assetBundleIsLoading = true;
                 } else windowOfLoadedAssets[PREV_ELEMENT] = new NameAndHiddenStruct(string.Empty, true);
-                self.hide(NEXT_ELEMENT);
-                self.show(CURRENT_ELEMENT);
+                hide(NEXT_ELEMENT);
+                show(CURRENT_ELEMENT);
                 if (allInOneAnimations != null) {
                     UnityEngine.GameObject currentObject = assetBundlesManager.getAssetFromBundle(currentName);
                     UnityEngine.GameObject previousObject = assetBundlesManager.getAssetFromBundle(previousName);
@@ -148,10 +145,9 @@ public class AllInOneWindow {
         allInOneAnimations.sendCurrentObjectToInitialPosition(current);
     }
     public virtual void showCurrentObject() {
-        AllInOneWindow self = this;
         UnityEngine.Debug.Log("showCurrentObject is called");
         if (windowInitialized) {
-            self.show(CURRENT_ELEMENT);
+            show(CURRENT_ELEMENT);
             UnityEngine.GameObject current = getCurrentObject();
             UnityEngine.GameObject next = getNextObject();
             UnityEngine.GameObject previous = getPreviousObject();
@@ -166,7 +162,6 @@ public class AllInOneWindow {
     /// 0 .. count-1.
     /// </summary>
     public virtual void updateCurrentElementIndex(int newIndex) {
-        AllInOneWindow self = this;
         UnityEngine.Debug.Log("START update");
         UnityEngine.GameObject current = getCurrentObject();
         UnityEngine.GameObject next = getNextObject();
@@ -190,9 +185,9 @@ public class AllInOneWindow {
         if (nextName != string.Empty) assetBundlesManager.StartCoroutine_Auto(assetBundlesManager.loadAssetBundleWithName(nextName));
         if (previousName != string.Empty) assetBundlesManager.StartCoroutine_Auto(assetBundlesManager.loadAssetBundleWithName(previousName));
         assetBundleIsLoading = true;
-        self.hide(PREV_ELEMENT);
-        self.hide(NEXT_ELEMENT);
-        self.hide(CURRENT_ELEMENT);
+        hide(PREV_ELEMENT);
+        hide(NEXT_ELEMENT);
+        hide(CURRENT_ELEMENT);
         // The bundles are still loading here, so the objects may not exist yet; their visibility
         // is settled in assetBundleFinishedLoading from the hidden flags.
         showCurrentObject();
@@ -214,16 +209,13 @@ public class AllInOneWindow {
         return assetBundlesManager.getAssetFromBundle(bundleName);
     }
     public virtual UnityEngine.GameObject getPreviousObject() {
-        AllInOneWindow self = this;
-        return self.getObjectForWindowIndex(PREV_ELEMENT);
+        return getObjectForWindowIndex(PREV_ELEMENT);
     }
     public virtual UnityEngine.GameObject getNextObject() {
-        AllInOneWindow self = this;
-        return self.getObjectForWindowIndex(NEXT_ELEMENT);
+        return getObjectForWindowIndex(NEXT_ELEMENT);
     }
     public virtual UnityEngine.GameObject getCurrentObject() {
-        AllInOneWindow self = this;
-        return self.getObjectForWindowIndex(CURRENT_ELEMENT);
+        return getObjectForWindowIndex(CURRENT_ELEMENT);
     }
     /// <summary>
     /// NameAndHiddenStruct is used as a reference here, so changing the entry changes the window
@@ -242,20 +234,19 @@ public class AllInOneWindow {
     /// window while it loaded has no entry, and stays hidden.
     /// </summary>
     private void updateAssetHiddenStatus(string bundleName) {
-        AllInOneWindow self = this;
         if (bundleName != string.Empty) {
             UnityEngine.GameObject asset = assetBundlesManager.getAssetFromBundle(bundleName);
             if (asset != null) {
-                NameAndHiddenStruct entry = self.getNameAndHiddenFromWindow(bundleName);
+                NameAndHiddenStruct entry = getNameAndHiddenFromWindow(bundleName);
                 if (entry == null || entry.isHidden()) {
-                    UnityEngine.Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition("hideObject -> ", asset.name));
+                    UnityEngine.Debug.Log("hideObject -> " + asset.name);
                     ShowOrHideGameObject.hideObject(asset);
                 } else {
-                    UnityEngine.Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition("showObject -> ", asset.name));
+                    UnityEngine.Debug.Log("showObject -> " + asset.name);
                     ShowOrHideGameObject.showObject(asset);
                 }
-            } else UnityEngine.Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition("Trying to update null asset: ", bundleName));
-        } else UnityEngine.Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Bundle name was null while updating hidden status [", bundleName), "]"));
+            } else UnityEngine.Debug.Log("Trying to update null asset: " + bundleName);
+        } else UnityEngine.Debug.Log("Bundle name was null while updating hidden status [" + bundleName + "]");
     }
     /// <summary>
     /// Parents the loaded model under the showcase object while keeping its local position and
@@ -271,24 +262,23 @@ public class AllInOneWindow {
             asset.transform.localPosition = position;
             asset.transform.localScale = scale * ScaleAllModelsBy;
             asset.transform.localRotation = rotation;
-        } else UnityEngine.Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition("Trying to update null asset: ", bundleName));
+        } else UnityEngine.Debug.Log("Trying to update null asset: " + bundleName);
     }
     private void fillListOfPrefabsNames() {
-        AllInOneWindow self = this;
-        string directoryPath = self.getDirectoryPathForConfigFiles();
-        string filePath = Boo.Lang.Runtime.RuntimeServices.op_Addition(directoryPath, ConfigurationFileName);
-        listOfPrefabsNames = self.getLinesOfTextForFile(filePath);
+        string directoryPath = getDirectoryPathForConfigFiles();
+        string filePath = directoryPath + ConfigurationFileName;
+        listOfPrefabsNames = getLinesOfTextForFile(filePath);
     }
     private string getDirectoryPathForConfigFiles() {
         string path = null;
         // In the macOS editor the files are read from StreamingAssets; on other platforms from the
         // Raw folder, which on iOS holds the streaming assets.
-        if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.OSXEditor) path = Boo.Lang.Runtime.RuntimeServices.op_Addition(UnityEngine.Application.dataPath, "/StreamingAssets/"); else path = Boo.Lang.Runtime.RuntimeServices.op_Addition(UnityEngine.Application.dataPath, "/Raw/");
+        if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.OSXEditor) path = UnityEngine.Application.dataPath + "/StreamingAssets/"; else path = UnityEngine.Application.dataPath + "/Raw/";
         return path;
     }
     private string[] getLinesOfTextForFile(string filePath) {
         string[] lines = FileUtils.getLinesOfTextForFile(filePath, FileUtils.TakeFileAs.StringWithPath);
-        foreach (string line in lines) UnityEngine.Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition("-------------------------------------> ", line));
+        foreach (string line in lines) UnityEngine.Debug.Log("-------------------------------------> " + line);
         return lines;
     }
     private void saveAssetOriginalPosition(string bundleName) {
@@ -301,19 +291,17 @@ public class AllInOneWindow {
     /// position is the one under the parent.
     /// </summary>
     public virtual void assetBundleFinishedLoading(string bundleName) {
-        AllInOneWindow self = this;
         // Any finished load clears the flag, even if another load is still under way.
         assetBundleIsLoading = false;
-        self.updateAssetHiddenStatus(bundleName);
-        self.updateAssetTransform(bundleName);
-        self.saveAssetOriginalPosition(bundleName);
+        updateAssetHiddenStatus(bundleName);
+        updateAssetTransform(bundleName);
+        saveAssetOriginalPosition(bundleName);
     }
     /// <summary>
     /// Returns the first slot with that name, or null when the bundle is no longer in the window.
     /// </summary>
     private NameAndHiddenStruct getNameAndHiddenFromWindow(string bundleName) {
-        AllInOneWindow self = this;
-        self.printWindow();
+        printWindow();
         foreach (NameAndHiddenStruct entry in windowOfLoadedAssets) if (entry.getName() == bundleName) return entry;
         return null;
     }
@@ -321,10 +309,10 @@ public class AllInOneWindow {
     /// True while the shown index is before the last name; with 5 names, indices 0 to 3 have a next
     /// one.
     /// </summary>
-    public virtual bool hasNext() => indexObjectShown < ((System.Array)listOfPrefabsNames).Length - 1;
+    public virtual bool hasNext() => indexObjectShown < listOfPrefabsNames.Length - 1;
     public virtual bool hasPrevious() => indexObjectShown > 0;
     public virtual int getIndexObjectShown() => indexObjectShown;
-    public virtual int getTotalNumOfModels() => ((System.Array)listOfPrefabsNames).Length;
+    public virtual int getTotalNumOfModels() => listOfPrefabsNames.Length;
     public virtual string[] getAllModelsNames() => listOfPrefabsNames;
     private void printWindow() {
         string text = "Window:\n";

@@ -23,13 +23,13 @@ public class BaseGameObjectScript : MonoBehaviour {
     // Event before enableScript method
     public virtual void beforeEnableScript() {}
 
-    // Event before diableScript method
+    // Event before disableScript method
     public virtual void beforeDisableScript() {}
     
     // Event after enableScript method
     public virtual void afterEnableScript() {}
 
-    // Event after diableScript method
+    // Event after disableScript method
     public virtual void afterDisableScript() {}
     
     /// <summary>
@@ -56,15 +56,13 @@ public class BaseGameObjectScript : MonoBehaviour {
     }
     
     private bool detectGameObjectTouched() {
-        BaseGameObjectScript self = this;
-        
         bool retTouched = false;
         
         // Only the first touch found in the Ended phase is tested; the loop stops there, so later
         // ended touches in the same frame are ignored.
         foreach (Touch touch in Input.touches) {
             if (touch.phase == TouchPhase.Ended) {
-                retTouched = self.gameObjectCollideWithInputPosition(touch.position);
+                retTouched = gameObjectCollideWithInputPosition(touch.position);
                 break;
             }
             Debug.Log("Was touched: "+retTouched);
@@ -74,11 +72,10 @@ public class BaseGameObjectScript : MonoBehaviour {
     }
     
     private bool detectGameObjectClicked() {
-        BaseGameObjectScript self = this;
         bool retClicked = false;
 
         if (Input.GetMouseButtonDown(0)) {             
-            retClicked = self.gameObjectCollideWithInputPosition(Input.mousePosition);
+            retClicked = gameObjectCollideWithInputPosition(Input.mousePosition);
             
             Debug.Log("Was clicked: "+retClicked);
         }
@@ -91,7 +88,6 @@ public class BaseGameObjectScript : MonoBehaviour {
     /// frame count.
     /// </summary>
     public virtual bool gameObjectWasTouched() {
-        BaseGameObjectScript self = this;
-        return (Application.isEditor) ? self.detectGameObjectClicked() : self.detectGameObjectTouched();
+        return (Application.isEditor) ? detectGameObjectClicked() : detectGameObjectTouched();
     }
 }

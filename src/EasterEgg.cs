@@ -29,8 +29,6 @@ public class EasterEgg : BaseGameObjectScript {
     /// timer, e.g. with waitTime 4 a hold from 10.0 fires at 14.0 or later.
     /// </summary>
     public virtual void detectTouches() {
-        EasterEgg self = this;
-        
         if (Input.touchCount == 2) {
             
             if (!start) {
@@ -49,7 +47,7 @@ public class EasterEgg : BaseGameObjectScript {
 				audioSource.Stop();
 				audioSource.clip = audioEaster[ind];
 				audioSource.Play();
-                self.setFaceTexture(textureTeam[ind]);  
+                setFaceTexture(textureTeam[ind]);  
 				// Clearing start means keeping the fingers down restarts the wait, so each further
 				// clip needs another full hold.
 				start = false;

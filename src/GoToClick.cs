@@ -37,13 +37,11 @@ public class GoToClick : BaseGameObjectScript {
     /// running after the marker reappears.
     /// </summary>
     public virtual void onMarkerFound() {
-        GoToClick self = this;
-        
         DLog.l("onMarkerFound", MethodBase.GetCurrentMethod(), DLOG_ON);
         
         this.markerFound = true;
         
-        if (this.SCRIPT_DID_START && self.audioSourceNameContains("Run")) {
+        if (this.SCRIPT_DID_START && audioSourceNameContains("Run")) {
             this.transform.animation.Play("run");
         } else {
             this.transform.animation.Play("idle");

@@ -138,7 +138,6 @@ public class HorizontalMenu : BaseGameObjectScript
   
   public override void afterEnableScript()
   {
-    HorizontalMenu self = this;
     Transform transform = gameObject.transform;
     // Only the first Renderer in the children is checked, and it must exist or the log line below
     // throws.
@@ -146,7 +145,7 @@ public class HorizontalMenu : BaseGameObjectScript
     Debug.Log("HorizMenu AFTER ENABLE - is renderer enabled? " + renderer.enabled + "[ " + renderer + " ]");
     bool rendererEnabled = renderer.enabled;
     if (rendererEnabled)
-      self.updateTabsMenu();
+      updateTabsMenu();
     else
       disableScript();
   }
@@ -971,14 +970,13 @@ public class HorizontalMenu : BaseGameObjectScript
   
   public virtual void Start()
   {
-    HorizontalMenu self = this;
     // Order matters: textures and the helper object are set up first, and sizes must be saved
     // before showOnlyDefaultParts scales parts to zero.
     loadGUITextures();
     initWindowAnimatableObject();
     saveChangeablePartsSizes();
     showOnlyDefaultParts();
-    self.updateTabsMenu();
+    updateTabsMenu();
   }
   
   public virtual void Main()
