@@ -42,6 +42,4 @@ public class BasicAnimations : BaseGameObjectScript {
             currentAnimation.isRunning = false;
         }
     }
-
-    public virtual void Main() {}
 }

@@ -56,6 +56,4 @@ public class ChangeFace : BaseGameObjectScript {
 	public virtual void Start() {
         StartCoroutine(getPreviousTexture());
     }
-
-    public virtual void Main() {}
 }

@@ -20,6 +20,4 @@ public class FlickeringFilter : BaseGameObjectScript {
             "\nMarker angle: "+this.transform.eulerAngles
         );
     }
-
-    public virtual void Main() {}
 }

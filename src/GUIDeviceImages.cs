@@ -105,6 +105,4 @@ public class GUIDeviceImages : MonoBehaviour {
 	public virtual Texture2D getSpinnerIconTexture() {
 		return isRETINA() ? spinner2xIcon : spinnerIcon;
 	}
-
-	public virtual void Main() { }
 }

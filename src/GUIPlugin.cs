@@ -35,6 +35,4 @@ public class GUIPlugin : MonoBehaviour {
 	public static bool showShareMenuWindow() {
 		return showShareMenu();
 	}
-
-	public virtual void Main() { }
 }

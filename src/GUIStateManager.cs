@@ -71,6 +71,4 @@ public class GUIStateManager : MonoBehaviour {
         }
         return ret;
     }
-
-    public virtual void Main() {}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -143,8 +142,7 @@ public class HorizontalMenu : BaseGameObjectScript
     // throws.
     Renderer renderer = (Renderer)transform.GetComponentInChildren(typeof(Renderer));
     Debug.Log("HorizMenu AFTER ENABLE - is renderer enabled? " + renderer.enabled + "[ " + renderer + " ]");
-    bool rendererEnabled = renderer.enabled;
-    if (rendererEnabled)
+    if (renderer.enabled)
       updateTabsMenu();
     else
       disableScript();
@@ -161,8 +159,8 @@ public class HorizontalMenu : BaseGameObjectScript
   /// </summary>
   private void updateTabsMenu()
   {
-    string[] materialNames = (string[])null;
-    string[] partNames = (string[])null;
+    string[] materialNames = null;
+    string[] partNames = null;
     int materialsCount = materialsButtonsTextures.Length;
     int i;
     if (materialsCount > 0)
@@ -204,12 +202,12 @@ public class HorizontalMenu : BaseGameObjectScript
   /// </summary>
   public virtual Texture2D getMaterialsButtonsTexturesAtIndex(object index)
   {
-    return (!DeviceInspectorPlugin.isRetinaDevice()) ? materialsButtonsTextures[RuntimeServices.UnboxInt32(index)] : materialsButtons2xTextures[RuntimeServices.UnboxInt32(index)];
+    return (!DeviceInspectorPlugin.isRetinaDevice()) ? materialsButtonsTextures[(int)index] : materialsButtons2xTextures[(int)index];
   }
   
   public virtual Texture2D getPartsButtonsTextures(object index)
   {
-    return (!DeviceInspectorPlugin.isRetinaDevice()) ? partsButtonsTextures[RuntimeServices.UnboxInt32(index)] : partsButtons2xTextures[RuntimeServices.UnboxInt32(index)];
+    return (!DeviceInspectorPlugin.isRetinaDevice()) ? partsButtonsTextures[(int)index] : partsButtons2xTextures[(int)index];
   }
   
   public virtual bool hasPartsToBeChanged()
@@ -221,26 +219,23 @@ public class HorizontalMenu : BaseGameObjectScript
   {
     // The scroll strip is as wide as the screen and as tall as the left cap texture; the window is
     // the tab plus that strip.
-    scrollSize = new Rect(0, 0, (float)SCREEN_WIDTH, (float)menuLeftTexture.height);
+    scrollSize = new Rect(0, 0, SCREEN_WIDTH, menuLeftTexture.height);
     tabHeight = menuTabTexture.height;
     float windowHeight = tabHeight + scrollSize.height;
     if (GUI_STARTS_SHOWN)
-      windowPosY = (float)SCREEN_HEIGHT - windowHeight;
+      windowPosY = SCREEN_HEIGHT - windowHeight;
     else
-      windowPosY = (float)SCREEN_HEIGHT - tabHeight;
+      windowPosY = SCREEN_HEIGHT - tabHeight;
     int leftMargin = iPhoneLeftMargin;
-    bool isIPad = iPad();
-    if (isIPad)
+    if (iPad())
     {
       leftMargin = iPadLeftMargin;
-      bool isRetina = DeviceInspectorPlugin.isRetinaDevice();
-      if (isRetina)
+      if (DeviceInspectorPlugin.isRetinaDevice())
         leftMargin *= 2;
     }
-    windowRect = new Rect((float)leftMargin, windowPosY, scrollSize.width, windowHeight);
+    windowRect = new Rect(leftMargin, windowPosY, scrollSize.width, windowHeight);
     scrollStartingY = tabHeight;
-    bool startsShown = GUI_STARTS_SHOWN;
-    if (startsShown)
+    if (GUI_STARTS_SHOWN)
     {
       GUIStateManager guiStateManager = getGUIStateManager();
       // The rect is registered under "menu_frame" only when the menu starts shown;
@@ -274,8 +269,8 @@ public class HorizontalMenu : BaseGameObjectScript
   {
     // The first materials texture sets the size of every button, so materialsButtonsTextures must
     // not be empty even when parts are shown.
-    Texture2D firstButtonTexture = getMaterialsButtonsTexturesAtIndex((object)0);
-    buttonSize = new Rect(0, 0, (int)firstButtonTexture.width, (int)firstButtonTexture.height);
+    Texture2D firstButtonTexture = getMaterialsButtonsTexturesAtIndex(0);
+    buttonSize = new Rect(0, 0, firstButtonTexture.width, firstButtonTexture.height);
     // Example: a 100 px button gives a 50 px gap before, between and after the buttons.
     marginBetweenButtons = buttonSize.width / 2f;
   }
@@ -308,7 +303,7 @@ public class HorizontalMenu : BaseGameObjectScript
   public virtual void setupFrontRightImage()
   {
     // The caps and frame are placed edge to edge: left cap, frame, then right cap.
-    Rect imageRect = new Rect((float)(menuLeftTexture.width + menuFrameTexture.width), scrollStartingY, menuRightTexture.width, menuRightTexture.height);
+    Rect imageRect = new Rect(menuLeftTexture.width + menuFrameTexture.width, scrollStartingY, menuRightTexture.width, menuRightTexture.height);
     GUI.Box(imageRect, menuRightTexture, noneStyle);
   }
   
@@ -319,13 +314,11 @@ public class HorizontalMenu : BaseGameObjectScript
   
   public virtual void addSwitchButton()
   {
-    Texture2D switchTexture = (Texture2D)null;
+    Texture2D switchTexture = null;
     // With no changeable parts the switch is drawn but does nothing.
-    bool hasParts = hasPartsToBeChanged();
-    if (hasParts)
+    if (hasPartsToBeChanged())
     {
-      bool isMaterialsMenu = IS_MATERIALS_MENU;
-      if (isMaterialsMenu)
+      if (IS_MATERIALS_MENU)
         switchTexture = materialsSwitchTexture;
       else
         switchTexture = partsSwitchTexture;
@@ -337,11 +330,9 @@ public class HorizontalMenu : BaseGameObjectScript
     // Phone offsets; the iPad offsets are given in points and doubled on retina, roughly.
     int buttonX = 22;
     int buttonY = 110;
-    bool isIPad = iPad();
-    if (isIPad)
+    if (iPad())
     {
-      bool isRetina = DeviceInspectorPlugin.isRetinaDevice();
-      if (isRetina)
+      if (DeviceInspectorPlugin.isRetinaDevice())
       {
         buttonX = 24;
         buttonY = 106;
@@ -352,12 +343,9 @@ public class HorizontalMenu : BaseGameObjectScript
         buttonY = 53;
       }
     }
-    bool buttonPressed = GUI.Button(new Rect(buttonX, buttonY, switchTexture.width, switchTexture.height), (Texture)switchTexture, noneStyle);
-    bool switchClicked = buttonPressed;
-    if (switchClicked)
+    if (GUI.Button(new Rect(buttonX, buttonY, switchTexture.width, switchTexture.height), switchTexture, noneStyle))
     {
-      bool canSwitch = hasPartsToBeChanged();
-      if (canSwitch)
+      if (hasPartsToBeChanged())
       {
         Debug.Log("Switch clicked");
         toggleMaterialsOrPartsButtons();
@@ -367,24 +355,21 @@ public class HorizontalMenu : BaseGameObjectScript
   
   public virtual void addTabButton()
   {
-    object tabX = null;
-    bool isIPad = iPad();
-    if (isIPad)
+    float tabX;
+    if (iPad())
     {
       // On iPad the tab is centred on a fixed 320 px (640 px on retina) width, not on the window
       // width.
       int menuWidth = !DeviceInspectorPlugin.isRetinaDevice() ? 320 : 640;
-      tabX = (object)((float)menuWidth / 2f - menuTabTexture.width / 2f);
+      tabX = menuWidth / 2f - menuTabTexture.width / 2f;
     }
     else
     {
-      tabX = (object)(windowRect.width / 2f - menuTabTexture.width / 2f);
+      tabX = windowRect.width / 2f - menuTabTexture.width / 2f;
     }
     int tabY = 0;
-    Rect tabRect = new Rect(RuntimeServices.UnboxSingle(tabX), (int)tabY, (int)menuTabTexture.width, (int)menuTabTexture.height);
-    bool buttonPressed = GUI.Button(tabRect, menuTabTexture, noneStyle);
-    bool tabClicked = buttonPressed;
-    if (tabClicked)
+    Rect tabRect = new Rect(tabX, tabY, menuTabTexture.width, menuTabTexture.height);
+    if (GUI.Button(tabRect, menuTabTexture, noneStyle))
     {
       Debug.Log("Tab clicked");
       toggleShowingMenu();
@@ -409,8 +394,7 @@ public class HorizontalMenu : BaseGameObjectScript
   
   public virtual void addScrollableButtons()
   {
-    bool isMaterialsMenu = IS_MATERIALS_MENU;
-    if (isMaterialsMenu)
+    if (IS_MATERIALS_MENU)
       numRows = materialsButtonsTextures.Length;
     else
       numRows = partsButtonsTextures.Length;
@@ -422,37 +406,30 @@ public class HorizontalMenu : BaseGameObjectScript
   public virtual void DoScrollWindow()
   {
     Vector2 viewSize;
-    viewSize = default(Vector2);
     Rect viewRect;
-    viewRect = default(Rect);
     float scale;
-    bool isIPad = iPad();
-    if (isIPad)
+    if (iPad())
     {
       scale = 1f;
-      bool isRetina = DeviceInspectorPlugin.isRetinaDevice();
-      if (isRetina)
+      if (DeviceInspectorPlugin.isRetinaDevice())
         scale = 2f;
-      viewSize = new Vector2((int)menuFrameTexture.width, (int)(menuLeftTexture.height + 100 * scale));
-      viewRect = new Rect((int)menuLeftTexture.width, 0, (int)viewSize.x, (int)viewSize.y);
+      viewSize = new Vector2(menuFrameTexture.width, (int)(menuLeftTexture.height + 100 * scale));
+      viewRect = new Rect(menuLeftTexture.width, 0, (int)viewSize.x, (int)viewSize.y);
     }
     else
     {
       viewSize = new Vector2((int)scrollSize.width - leftListMargin - rightListMargin, (int)(scrollSize.height + 100));
-      viewRect = new Rect((int)leftListMargin, 0, (int)viewSize.x, (int)viewSize.y);
+      viewRect = new Rect(leftListMargin, 0, (int)viewSize.x, (int)viewSize.y);
     }
     // Content width is n buttons plus n+1 gaps. Example: 3 buttons of 100 px with 50 px gaps give
     // 300 + 200 = 500 px.
     Rect contentRect = new Rect(0, 0, rowSize.x * numRows + marginBetweenButtons * (numRows + 1), rowSize.y);
     scrollPosition = GUI.BeginScrollView(viewRect, scrollPosition, contentRect, false, false);
     float buttonY;
-    buttonY = default(float);
-    bool isIPadDevice = iPad();
-    if (isIPadDevice)
+    if (iPad())
     {
       buttonY = 53;
-      bool isRetinaDevice = DeviceInspectorPlugin.isRetinaDevice();
-      if (isRetinaDevice)
+      if (DeviceInspectorPlugin.isRetinaDevice())
         buttonY *= 2;
     }
     else
@@ -463,13 +440,11 @@ public class HorizontalMenu : BaseGameObjectScript
     for (int row = 0; row < numRows; ++row)
     {
       bool buttonPressed = false;
-      bool isMaterialsMenu = IS_MATERIALS_MENU;
-      if (isMaterialsMenu)
-        buttonPressed = GUI.Button(buttonRect, (Texture)getMaterialsButtonsTexturesAtIndex((object)row));
+      if (IS_MATERIALS_MENU)
+        buttonPressed = GUI.Button(buttonRect, getMaterialsButtonsTexturesAtIndex(row));
       else
-        buttonPressed = GUI.Button(buttonRect, (Texture)getPartsButtonsTextures((object)row));
-      bool rowClicked = buttonPressed;
-      if (rowClicked)
+        buttonPressed = GUI.Button(buttonRect, getPartsButtonsTextures(row));
+      if (buttonPressed)
       {
         Debug.Log("Player clicked on row " + row);
         // The choice is only recorded here; painting or part swapping happens in the next
@@ -487,11 +462,10 @@ public class HorizontalMenu : BaseGameObjectScript
     if (hasSelection)
     {
       Debug.Log("Player selected row " + buttonFromMenuSelected);
-      bool isMaterialsMenu = IS_MATERIALS_MENU;
-      if (isMaterialsMenu)
-        paintWithMaterial((Material)materialsList[buttonFromMenuSelected]);
+      if (IS_MATERIALS_MENU)
+        paintWithMaterial(materialsList[buttonFromMenuSelected]);
       else
-        changeToPart((int)buttonFromMenuSelected);
+        changeToPart(buttonFromMenuSelected);
       buttonFromMenuSelected = -1;
     }
     // Inertia runs only when there is not exactly one touch; two or more fingers never drag the
@@ -507,7 +481,7 @@ public class HorizontalMenu : BaseGameObjectScript
         float progress = (Time.time - timeTouchPhaseEnded) / inertiaDuration;
         float currentVelocity = Mathf.Lerp(scrollVelocity, 0, progress);
         // Inertia moves scrollPosition.x, as dragging does.
-        scrollPosition.x = scrollPosition.x + (float)currentVelocity * Time.deltaTime;
+        scrollPosition.x = scrollPosition.x + currentVelocity * Time.deltaTime;
         bool inertiaFinished = !(progress < 1);
         if (inertiaFinished)
           scrollVelocity = 0;
@@ -521,57 +495,49 @@ public class HorizontalMenu : BaseGameObjectScript
       Vector2 touchPoint = new Vector2(touch.position.x, SCREEN_HEIGHT - touch.position.y);
       bool insideFrame = windowRect.Contains(touchPoint);
       Debug.Log("Touched inside scroll frame: " + insideFrame + ", touch = " + touchPoint + ", wRect = " + windowRect);
-      bool touchedInside = insideFrame;
-      if (touchedInside)
+      if (insideFrame)
       {
-        bool began = touch.phase == TouchPhase.Began;
-        if (began)
+        if (touch.phase == TouchPhase.Began)
         {
           previousDelta = 0;
           scrollVelocity = 0;
         }
         else
         {
-          bool canceled = touch.phase == TouchPhase.Canceled;
-          if (canceled)
+          if (touch.phase == TouchPhase.Canceled)
           {
             previousDelta = 0;
           }
           else
           {
-            bool moved = touch.phase == TouchPhase.Moved;
-            if (moved)
+            if (touch.phase == TouchPhase.Moved)
             {
               // Dragging maps the screen axis and sign to the current orientation so the list
               // follows the finger; an Unknown or face-up/face-down orientation does not scroll
               // it.
               DeviceOrientation orientation = getDeviceOrientation();
-              bool isLandscapeLeft = orientation == DeviceOrientation.LandscapeLeft;
-              if (isLandscapeLeft)
+              if (orientation == DeviceOrientation.LandscapeLeft)
               {
                 previousDelta = touch.deltaPosition.x;
                 scrollPosition.x = scrollPosition.x - touch.deltaPosition.x;
               }
               else
               {
-                bool isLandscapeRight = orientation == DeviceOrientation.LandscapeRight;
-                if (isLandscapeRight)
+                if (orientation == DeviceOrientation.LandscapeRight)
                 {
                   previousDelta = touch.deltaPosition.x;
                   scrollPosition.x = scrollPosition.x + touch.deltaPosition.x;
                 }
                 else
                 {
-                  bool isPortrait = orientation == DeviceOrientation.Portrait;
-                  if (isPortrait)
+                  if (orientation == DeviceOrientation.Portrait)
                   {
                     previousDelta = touch.deltaPosition.y;
                     scrollPosition.x = scrollPosition.x + touch.deltaPosition.y;
                   }
                   else
                   {
-                    bool isPortraitUpsideDown = orientation == DeviceOrientation.PortraitUpsideDown;
-                    if (isPortraitUpsideDown)
+                    if (orientation == DeviceOrientation.PortraitUpsideDown)
                     {
                       previousDelta = touch.deltaPosition.y;
                       scrollPosition.x = scrollPosition.x - touch.deltaPosition.y;
@@ -582,12 +548,11 @@ public class HorizontalMenu : BaseGameObjectScript
             }
             else
             {
-              bool ended = touch.phase == TouchPhase.Ended;
-              if (ended)
+              if (touch.phase == TouchPhase.Ended)
               {
                 // A release with a vertical delta under 10 px keeps the previous velocity, and
                 // the inertia clock still restarts.
-                bool isSwipe = !((float)Mathf.Abs(touch.deltaPosition.y) < 10);
+                bool isSwipe = !(Mathf.Abs(touch.deltaPosition.y) < 10);
                 if (isSwipe)
                   scrollVelocity = touch.deltaPosition.y / touch.deltaTime;
                 timeTouchPhaseEnded = Time.time;
@@ -616,14 +581,11 @@ public class HorizontalMenu : BaseGameObjectScript
   {
     object screenPoint = null;
     RaycastHit hit;
-    hit = default(RaycastHit);
     Ray ray;
-    ray = default(Ray);
     bool collided = false;
     // A left mouse press takes priority over the touch, so this also works in the editor; a touch
     // that is not in its Began phase leaves no point, so nothing is hit.
-    bool leftClick = Input.GetMouseButtonDown(0);
-    if (leftClick)
+    if (Input.GetMouseButtonDown(0))
     {
       Debug.Log("Pressed left click.");
       screenPoint = Input.mousePosition;
@@ -631,21 +593,18 @@ public class HorizontalMenu : BaseGameObjectScript
     else
     {
       Debug.Log("Screen touched");
-      bool began = touch.phase == TouchPhase.Began;
-      if (began)
+      if (touch.phase == TouchPhase.Began)
       {
         screenPoint = (Vector3)touch.position;
       }
     }
-    bool hasPoint = !RuntimeServices.EqualityOperator(screenPoint, null);
-    if (hasPoint)
+    if (screenPoint != null)
     {
       ray = Camera.main.ScreenPointToRay((Vector3)screenPoint);
       // Ray length is 100 world units; colliders farther away are not hit.
       collided = Physics.Raycast(ray, out hit, 100);
       Debug.Log("Collision = " + collided);
-      bool hitSomething = collided;
-      if (hitSomething)
+      if (collided)
       {
         Debug.Log("THIS IS " + hit.transform.gameObject);
       }
@@ -658,8 +617,7 @@ public class HorizontalMenu : BaseGameObjectScript
     GUIStateManager guiStateManager = getGUIStateManager();
     SHOWING_MENU_GUI = !SHOWING_MENU_GUI;
     Debug.Log("SHOWING_MENU_GUI: " + SHOWING_MENU_GUI);
-    bool showing = SHOWING_MENU_GUI;
-    if (showing)
+    if (SHOWING_MENU_GUI)
     {
       slideUpMenu();
       // currentMenuRect is registered here, which is the target rect set by slideUpMenu, not the
@@ -683,23 +641,19 @@ public class HorizontalMenu : BaseGameObjectScript
     Debug.Log("slideUp animation");
     currentMenuRect = windowRect;
     DeviceOrientation orientation = getDeviceOrientation();
-    bool isLandscapeLeft = orientation == DeviceOrientation.LandscapeLeft;
-    if (isLandscapeLeft)
+    if (orientation == DeviceOrientation.LandscapeLeft)
       currentMenuRect.y = SCREEN_HEIGHT - windowRect.height;
     else
     {
-      bool isLandscapeRight = orientation == DeviceOrientation.LandscapeRight;
-      if (isLandscapeRight)
+      if (orientation == DeviceOrientation.LandscapeRight)
         currentMenuRect.y = SCREEN_HEIGHT - windowRect.height;
       else
       {
-        bool isPortrait = orientation == DeviceOrientation.Portrait;
-        if (isPortrait)
+        if (orientation == DeviceOrientation.Portrait)
           currentMenuRect.y = 0;
         else
         {
-          bool isPortraitUpsideDown = orientation == DeviceOrientation.PortraitUpsideDown;
-          if (isPortraitUpsideDown)
+          if (orientation == DeviceOrientation.PortraitUpsideDown)
             currentMenuRect.y = 0;
         }
       }
@@ -714,23 +668,19 @@ public class HorizontalMenu : BaseGameObjectScript
     Debug.Log("slideDown animation");
     currentMenuRect = windowRect;
     DeviceOrientation orientation = getDeviceOrientation();
-    bool isLandscapeLeft = orientation == DeviceOrientation.LandscapeLeft;
-    if (isLandscapeLeft)
+    if (orientation == DeviceOrientation.LandscapeLeft)
       currentMenuRect.y = SCREEN_HEIGHT - tabHeight;
     else
     {
-      bool isLandscapeRight = orientation == DeviceOrientation.LandscapeRight;
-      if (isLandscapeRight)
+      if (orientation == DeviceOrientation.LandscapeRight)
         currentMenuRect.y = SCREEN_HEIGHT - tabHeight;
       else
       {
-        bool isPortrait = orientation == DeviceOrientation.Portrait;
-        if (isPortrait)
+        if (orientation == DeviceOrientation.Portrait)
           currentMenuRect.y = 0;
         else
         {
-          bool isPortraitUpsideDown = orientation == DeviceOrientation.PortraitUpsideDown;
-          if (isPortraitUpsideDown)
+          if (orientation == DeviceOrientation.PortraitUpsideDown)
             currentMenuRect.y = 0;
         }
       }
@@ -773,19 +723,18 @@ public class HorizontalMenu : BaseGameObjectScript
   
   public virtual DeviceOrientation getDeviceOrientation()
   {
-    object orientation = null;
-    bool reorientationEnabled = REORIENTATION_ENABLED;
-    if (reorientationEnabled)
+    DeviceOrientation orientation;
+    if (REORIENTATION_ENABLED)
       orientation = Input.deviceOrientation;
     else
       orientation = DeviceOrientation.LandscapeLeft;
     // With reorientation turned off, every orientation branch acts as LandscapeLeft.
-    return (DeviceOrientation)orientation;
+    return orientation;
   }
   
   public virtual bool orientationDidChange()
   {
-    Debug.Log((object)("CURRENT MENU RECT Y: " + currentMenuRect.y));
+    Debug.Log("CURRENT MENU RECT Y: " + currentMenuRect.y);
     // Calls getDeviceOrientation twice, so a change between the two calls is stored as the new
     // orientation without being reported.
     bool changed = lastOrientation != getDeviceOrientation();
@@ -793,29 +742,25 @@ public class HorizontalMenu : BaseGameObjectScript
     return changed;
   }
   
-  public virtual object getAngleForOrientation(DeviceOrientation orientation)
+  public virtual float getAngleForOrientation(DeviceOrientation orientation)
   {
-    object orientationAngle = null;
-    bool isLandscapeLeft = orientation == DeviceOrientation.LandscapeLeft;
-    if (isLandscapeLeft)
-      orientationAngle = (object)(0);
+    float orientationAngle;
+    if (orientation == DeviceOrientation.LandscapeLeft)
+      orientationAngle = 0;
     else
     {
-      bool isLandscapeRight = orientation == DeviceOrientation.LandscapeRight;
-      if (isLandscapeRight)
-        orientationAngle = (object)(180);
+      if (orientation == DeviceOrientation.LandscapeRight)
+        orientationAngle = 180;
       else
       {
-        bool isPortrait = orientation == DeviceOrientation.Portrait;
-        if (isPortrait)
-          orientationAngle = (object)(90);
+        if (orientation == DeviceOrientation.Portrait)
+          orientationAngle = 90;
         else
         {
-          bool isPortraitUpsideDown = orientation == DeviceOrientation.PortraitUpsideDown;
-          if (isPortraitUpsideDown)
-            orientationAngle = (object)(-90);
+          if (orientation == DeviceOrientation.PortraitUpsideDown)
+            orientationAngle = -90;
           else
-            orientationAngle = (object)(0);
+            orientationAngle = 0;
         }
       }
     }
@@ -832,13 +777,11 @@ public class HorizontalMenu : BaseGameObjectScript
       // When hidden, the menu is pushed off screen by the strip height along the axis of the
       // current rotation.
       float hiddenOffset = size.y;
-      bool showing = SHOWING_MENU_GUI;
-      if (showing)
+      if (SHOWING_MENU_GUI)
         hiddenOffset = 0;
-      angle = (float)RuntimeServices.UnboxSingle(getAngleForOrientation(getDeviceOrientation()));
+      angle = getAngleForOrientation(getDeviceOrientation());
       pos = new Vector2(0, Screen.height - size.y + hiddenOffset);
-      bool isMinus90 = angle == -90;
-      if (isMinus90)
+      if (angle == -90)
       {
         // The -90 and 90 cases place the unrotated rect so that, after rotating around its centre,
         // it lies along the right or left edge.
@@ -847,16 +790,14 @@ public class HorizontalMenu : BaseGameObjectScript
       }
       else
       {
-        bool is90 = angle == 90;
-        if (is90)
+        if (angle == 90)
         {
           pos.x = -size.x / 2 + size.y / 2 - hiddenOffset;
           pos.y = (Screen.height - size.y) / 2;
         }
         else
         {
-          bool is180 = angle == 180;
-          if (is180)
+          if (angle == 180)
           {
             pos.y = 0 - hiddenOffset;
           }
@@ -909,26 +850,22 @@ public class HorizontalMenu : BaseGameObjectScript
   
   public virtual void showOnlyDefaultParts()
   {
-    bool hasParts = partsToBeChanged.Length > 0;
-    if (hasParts)
+    if (partsToBeChanged.Length > 0)
       changeToPart(0);
   }
   
   public virtual void changeToPart(int index)
   {
-    int partIndex = 0;
     GameObject[] parts = partsToBeChanged;
-    // partIndex always equals i; the selected part gets its saved scale and every other part is
-    // scaled to zero, so it is hidden but stays active.
+    // The selected part gets its saved scale and every other part is scaled to zero, so it is
+    // hidden but stays active.
     for (int i = 0; i < parts.Length; ++i)
     {
       GameObject part = parts[i];
-      bool isSelected = partIndex == index;
-      if (isSelected)
+      if (i == index)
         showPart(part, index);
       else
         hidePart(part);
-      ++partIndex;
     }
   }
   
@@ -944,15 +881,12 @@ public class HorizontalMenu : BaseGameObjectScript
   
   public virtual void OnGUI()
   {
-    bool canShowGUI = GUIManager.canShowAllGUI();
-    if (canShowGUI)
+    if (GUIManager.canShowAllGUI())
     {
       GUIStateManager guiStateManager = getGUIStateManager();
-      bool guiEnabled = guiStateManager.isEnabled();
-      if (guiEnabled)
+      if (guiStateManager.isEnabled())
       {
-        bool reorientationEnabled = REORIENTATION_ENABLED;
-        if (reorientationEnabled)
+        if (REORIENTATION_ENABLED)
           drawGUIWithDeviceOrientation();
         else
           createGUI();
@@ -963,8 +897,7 @@ public class HorizontalMenu : BaseGameObjectScript
   public virtual void Update()
   {
     GUIStateManager guiStateManager = getGUIStateManager();
-    bool guiEnabled = guiStateManager.isEnabled();
-    if (guiEnabled)
+    if (guiStateManager.isEnabled())
       updateScrollWindow();
   }
   
@@ -977,9 +910,5 @@ public class HorizontalMenu : BaseGameObjectScript
     saveChangeablePartsSizes();
     showOnlyDefaultParts();
     updateTabsMenu();
-  }
-  
-  public virtual void Main()
-  {
   }
 }

@@ -372,6 +372,4 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 	public virtual void Update(){
 		detectTouchEvents ();	
 	}
-	
-	public virtual void Main(){}
 }

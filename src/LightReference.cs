@@ -83,6 +83,4 @@ public class LightReference : BaseGameObjectScript {
         setupCurrentReference();
         isIphone = DeviceInspectorPlugin.isIphone();
     }
-    
-    public virtual void Main(){}
 }

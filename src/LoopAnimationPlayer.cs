@@ -128,7 +128,4 @@ public class LoopAnimationPlayer : BaseGameObjectScript{
 		foreach (SkinnedMeshRenderer componentChild in componentsChildren)
 			componentChild.enabled = skinIsEnabled;
 	}
-
-	public virtual void Main(){}
-
 }
