@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Boo.Lang;
 using UnityEngine;
 using System.Collections;
 
