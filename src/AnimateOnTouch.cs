@@ -13,9 +13,9 @@ public class AnimateOnTouch : BaseGameObjectScript {
     if (allAnimations.Length != 0) {
       // Wraps round the clip list; with 3 clips taps play 0, 1, 2, 0, and the modulo also stays
       // valid if the array shrinks.
-      int a = nextAnimationIndex % allAnimations.Length;
-      anim = allAnimations[a];
-      nextAnimationIndex = a + 1;
+      int animationIndex = nextAnimationIndex % allAnimations.Length;
+      anim = allAnimations[animationIndex];
+      nextAnimationIndex = animationIndex + 1;
     }
     return anim;
   }

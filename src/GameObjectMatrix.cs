@@ -16,7 +16,7 @@ public class GameObjectMatrix {
     }
     
     public virtual Int32 getSize() {
-        return ((System.Array)this.Matrix).Length;
+        return this.Matrix.Length;
     }
     
     public virtual Int32 getArraySize(Int32 x) {

@@ -8,11 +8,11 @@ public class GameObjectRow {
     public GameObjectRow() {}
     
     public virtual Int32 getSize() {
-        return ((System.Array)this.GameObjectArray).Length;
+        return this.GameObjectArray.Length;
     }
     
     public virtual GameObject getElem(Int32 pos) {
-        return (GameObject) this.GameObjectArray[pos];
+        return this.GameObjectArray[pos];
     }
     
     /// <summary>

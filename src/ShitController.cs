@@ -52,6 +52,4 @@ public class ShitController : MonoBehaviour {
     public virtual bool parentGameObjectIsDisabled() {
         return !this.transform.parent.gameObject.renderer.enabled;
     }
-
-    public virtual void Main() { }
 }

@@ -1,4 +1,4 @@
-// Jobs E1-E7: the app's buttons, the screenshot, the overlays, sounds and the small helpers.
+// The app's buttons, the screenshot, the overlays, sounds and the small helpers.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -21,7 +21,7 @@ public class AppGuiTests : SceneTest
     string Saved => Path.Combine(Data, "screenshot.png");
 
     [Fact]
-    public void E1_TheShareButtonSitsTopRightAndMakesTheAndroidCall()
+    public void TheShareButtonSitsTopRightAndMakesTheAndroidCall()
     {
         Host.Frame();
         Host.Drawn share = Button(images.infoIcon);
@@ -35,7 +35,7 @@ public class AppGuiTests : SceneTest
     }
 
     [Fact]
-    public void E1_OnAnAndroidPhoneTheShareButtonIsScaledByItsDensity()
+    public void OnAnAndroidPhoneTheShareButtonIsScaledByItsDensity()
     {
         Host.Platform = RuntimePlatform.Android;
         Host.SetScreen(1280, 800, 160);
@@ -45,7 +45,7 @@ public class AppGuiTests : SceneTest
     }
 
     [Fact]
-    public void E1_WithoutTheShareMenuTheInfoButtonCallsTheActivity()
+    public void WithoutTheShareMenuTheInfoButtonCallsTheActivity()
     {
         app.ShowShareMenu = false;
         Host.Frame();
@@ -57,7 +57,7 @@ public class AppGuiTests : SceneTest
     }
 
     [Fact]
-    public void E1_EscapeAsksToQuit()
+    public void EscapeAsksToQuit()
     {
         Host.PressKey(KeyCode.Escape);
         Host.Frame();
@@ -66,7 +66,7 @@ public class AppGuiTests : SceneTest
     }
 
     [Fact]
-    public void E2_TheCameraButtonSavesAScreenshotWithTheGUIHiddenAndShares()
+    public void TheCameraButtonSavesAScreenshotWithTheGUIHiddenAndShares()
     {
         File.WriteAllText(Saved, "old");
         Host.Frame();
@@ -89,7 +89,7 @@ public class AppGuiTests : SceneTest
     }
 
     [Fact]
-    public void E2_WithTheGUIKeptTheSpinnerShowsAndASecondPressStartsNothing()
+    public void WithTheGUIKeptTheSpinnerShowsAndASecondPressStartsNothing()
     {
         screenshot.hideGUIWhenTakingScreenshot = false;
         Host.Frame();
@@ -105,7 +105,7 @@ public class AppGuiTests : SceneTest
     }
 
     [Fact]
-    public void E3_PicturesAreDrawnOnlyWhileTheGUIIsHidden()
+    public void PicturesAreDrawnOnlyWhileTheGUIIsHidden()
     {
         GameObject overlay = Host.Object("Overlay");
         var picture = overlay.AddComponent<ScreenshotWithPicture>();
@@ -129,7 +129,7 @@ public class AppGuiTests : SceneTest
     }
 
     [Fact]
-    public void E4_TheLightReferenceShowsUntilTheModelStartsHiding()
+    public void TheLightReferenceShowsUntilTheModelStartsHiding()
     {
         GameObject lamp = Model("Lamp");
         var light = lamp.AddComponent<LightReference>();
@@ -145,7 +145,7 @@ public class AppGuiTests : SceneTest
     }
 
     [Fact]
-    public void E4_TheLightReferenceTurnsItselfOffWhenEnabledOnAHiddenModel()
+    public void TheLightReferenceTurnsItselfOffWhenEnabledOnAHiddenModel()
     {
         GameObject lamp = Model("Lamp");
         var light = lamp.AddComponent<LightReference>();
@@ -157,7 +157,7 @@ public class AppGuiTests : SceneTest
     }
 
     [Fact]
-    public void E5_E6_E7_SoundsTheInstructionsCallAndThePoseLog()
+    public void E6_E7_SoundsTheInstructionsCallAndThePoseLog()
     {
         GameObject marker = Host.Object("Marker");
         var sounds = marker.AddComponent<playSounds>();

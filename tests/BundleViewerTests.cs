@@ -1,4 +1,4 @@
-// Jobs A1-A5: the model viewer from asset bundles.
+// The model viewer from asset bundles.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -34,7 +34,7 @@ public class BundleViewerTests : SceneTest
     GameObject Loaded(string name) => GameObject.Find(name + "(Clone)");
 
     [Fact]
-    public void A1_TheFirstBundleShowsUnderTheViewerScaledAndTheNextWaitsHidden()
+    public void TheFirstBundleShowsUnderTheViewerScaledAndTheNextWaitsHidden()
     {
         ListBundles();
         TrackerHidesThenShows(viewer);
@@ -48,7 +48,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A1_OffTheEditorsBundlesComeFromRawAndCRLFLinesNameJustTheBundles()
+    public void OffTheEditorsBundlesComeFromRawAndCRLFLinesNameJustTheBundles()
     {
         Host.Platform = RuntimePlatform.Android;
         ListBundlesIn("Raw", "b0\r\nb1\r\nb2\r\n");
@@ -59,7 +59,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A1_AMissingBundleIsLoggedAndNothingShowsInItsPlace()
+    public void AMissingBundleIsLoggedAndNothingShowsInItsPlace()
     {
         ListBundles("b0");
         TrackerHidesThenShows(viewer);
@@ -70,7 +70,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A2_SwipesPastTheThresholdMoveOnAndUnloadWhatLeavesTheWindow()
+    public void SwipesPastTheThresholdMoveOnAndUnloadWhatLeavesTheWindow()
     {
         ListBundles();
         TrackerHidesThenShows(viewer);
@@ -89,7 +89,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A2_TheModelFollowsTheFingersAndAShortSwipeSlidesItBack()
+    public void TheModelFollowsTheFingersAndAShortSwipeSlidesItBack()
     {
         ListBundles();
         TrackerHidesThenShows(viewer);
@@ -106,7 +106,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A2_InUpsideDownPortraitTheSwipeSignFlips()
+    public void InUpsideDownPortraitTheSwipeSignFlips()
     {
         ListBundles();
         TrackerHidesThenShows(viewer);
@@ -119,7 +119,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A2_ASecondSwipeDuringTheSlideIsIgnored()
+    public void ASecondSwipeDuringTheSlideIsIgnored()
     {
         ListBundles();
         TrackerHidesThenShows(viewer);
@@ -132,7 +132,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A3_ArrowsMoveBothWaysAndAreAbsentAtTheEnds()
+    public void ArrowsMoveBothWaysAndAreAbsentAtTheEnds()
     {
         ListBundles();
         TrackerHidesThenShows(viewer);
@@ -157,7 +157,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A3_AnArrowClickDuringTheSlideIsIgnored()
+    public void AnArrowClickDuringTheSlideIsIgnored()
     {
         ListBundles();
         TrackerHidesThenShows(viewer);
@@ -172,7 +172,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A4_AJumpGoesToTheModelAskedAfterSwipes()
+    public void AJumpGoesToTheModelAskedAfterSwipes()
     {
         ListBundles();
         TrackerHidesThenShows(viewer);
@@ -186,7 +186,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A4_AnArrowClickRightAfterAJumpWaitsForItsLoads()
+    public void AnArrowClickRightAfterAJumpWaitsForItsLoads()
     {
         ListBundles();
         TrackerHidesThenShows(viewer);
@@ -205,7 +205,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A4_AJumpDuringABackgroundLoadLeavesThatModelHidden()
+    public void AJumpDuringABackgroundLoadLeavesThatModelHidden()
     {
         ListBundles();
         TrackerHidesThenShows(viewer);
@@ -219,7 +219,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A4_TheLampButtonsJumpToTheirModel()
+    public void TheLampButtonsJumpToTheirModel()
     {
         viewer.AddComponent<GUIModelSelector>();
         ListBundles();
@@ -233,7 +233,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A4_TheNativeModelMenuJumpsToTheModelTouched()
+    public void TheNativeModelMenuJumpsToTheModelTouched()
     {
         viewer.AddComponent<_T_ModelSelectorMenu>();
         ListBundles();
@@ -246,7 +246,7 @@ public class BundleViewerTests : SceneTest
     }
 
     [Fact]
-    public void A5_TheLoadingViewCountsTheBundlesAndHidesAfterTheWait()
+    public void TheLoadingViewCountsTheBundlesAndHidesAfterTheWait()
     {
         var loading = Camera.main.gameObject.AddComponent<LoadingView>();
         loading.backgroundImage = Host.Texture(1024, 768);

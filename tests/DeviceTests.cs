@@ -1,4 +1,4 @@
-// Jobs G1-G3: the scene chosen for the device, the scene switch and the device classes.
+// The scene chosen for the device, the scene switch and the device classes.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,7 +9,7 @@ public class DeviceTests : SceneTest
     [InlineData(RuntimePlatform.Android, 10.0, "HighQualityScene", 2)]
     [InlineData(RuntimePlatform.Android, 5.0, "LowQualityScene", 0)]
     [InlineData(RuntimePlatform.OSXEditor, 10.0, "LowQualityScene", 0)]
-    public void G1_AnAndroidTabletGetsTheHighQualitySceneAndOthersTheLowOne(RuntimePlatform platform, double inches, string scene, int antiAliasing)
+    public void AnAndroidTabletGetsTheHighQualitySceneAndOthersTheLowOne(RuntimePlatform platform, double inches, string scene, int antiAliasing)
     {
         Host.Platform = platform;
         Host.SetScreen(1280, 800, 160);
@@ -24,7 +24,7 @@ public class DeviceTests : SceneTest
     }
 
     [Fact]
-    public void G2_TheSwitcherLoadsItsSceneWhenEnabled()
+    public void TheSwitcherLoadsItsSceneWhenEnabled()
     {
         var switcher = Host.Object("Switch").AddComponent<SceneSwitcher>();
         switcher.SceneToLoad = "Christmas";
@@ -41,7 +41,7 @@ public class DeviceTests : SceneTest
     [InlineData(240, 2)]
     [InlineData(326, 3)]
     [InlineData(480, 4)]
-    public void G3_TheDensityClassFollowsTheDpi(float dpi, int densityClass)
+    public void TheDensityClassFollowsTheDpi(float dpi, int densityClass)
     {
         Host.SetScreen(1024, 768, dpi);
 
@@ -49,7 +49,7 @@ public class DeviceTests : SceneTest
     }
 
     [Fact]
-    public void G3_RetinaAndHDPIAreAndroidRulesFromTheDensity()
+    public void RetinaAndHDPIAreAndroidRulesFromTheDensity()
     {
         Host.SetScreen(1024, 768, 240);
         Assert.False(DeviceInspectorPlugin.isRetinaDevice());
@@ -69,7 +69,7 @@ public class DeviceTests : SceneTest
     [InlineData(1024, 768, "info", "camera")]
     [InlineData(2048, 1536, "info2x", "camera")]
     [InlineData(960, 640, "info2x", "camera2x")]
-    public void G3_IconsAreDoubledOnRetinaScreensAndTheCameraOnlyOnPhones(int width, int height, string info, string camera)
+    public void IconsAreDoubledOnRetinaScreensAndTheCameraOnlyOnPhones(int width, int height, string info, string camera)
     {
         Host.SetScreen(width, height, 132);
         GUIDeviceImages images = MainCamera();

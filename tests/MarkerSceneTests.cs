@@ -1,4 +1,4 @@
-// Jobs F1-F10: marker scenes, the character that runs where you tap, faces, animations and the
+// Marker scenes, the character that runs where you tap, faces, animations and the
 // prefabs that targets load.
 using System.IO;
 using System.Linq;
@@ -21,7 +21,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F1_AFoundMarkerTakesTheSceneAndALostOneLetsItGoUnlessAnotherTookIt()
+    public void AFoundMarkerTakesTheSceneAndALostOneLetsItGoUnlessAnotherTookIt()
     {
         GameObject markerA = Host.Object("MarkerA"), markerB = Host.Object("MarkerB");
         GameObject scene = Model("Scene");
@@ -70,7 +70,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F2_ATapOnTheGroundSendsTheCharacterRunningThereUnderSnow()
+    public void ATapOnTheGroundSendsTheCharacterRunningThereUnderSnow()
     {
         GoToClick walker = Walker(Host.Object("Ground"), 1);
         AudioSource audio = walker.GetComponent<AudioSource>();
@@ -92,7 +92,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F2_AMarkerFoundBeforeStartPlaysTheIdleSoundOnceStarted()
+    public void AMarkerFoundBeforeStartPlaysTheIdleSoundOnceStarted()
     {
         GameObject character = Character("Caganer");
         var walker = character.AddComponent<GoToClick>();
@@ -107,7 +107,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F2_TapsOnTheAppsButtonsOrOnNothingLeaveTheCharacter()
+    public void TapsOnTheAppsButtonsOrOnNothingLeaveTheCharacter()
     {
         GoToClick walker = Walker(Host.Object("Ground"), 1);
         Vector3 point = OnScreen(new Vector3(3, -0.5f, 0));
@@ -121,7 +121,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F2_AHitOnThePlaneTakesTheWallWayUntilArrival()
+    public void AHitOnThePlaneTakesTheWallWayUntilArrival()
     {
         GoToClick walker = Walker(Host.Object("Plane"), 1);
 
@@ -135,7 +135,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F2_TheCharacterStopsWithTheMarkerAndGoesBackToItsOrigin()
+    public void TheCharacterStopsWithTheMarkerAndGoesBackToItsOrigin()
     {
         GameObject world = Host.Object("World"), stage = Host.Object("Stage", world.transform);
         world.transform.position = new Vector3(5, 0, 5);
@@ -154,7 +154,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F3_TheDroppingShowsOnlyAboveItsBandWhileTheCharacterStandsVisible()
+    public void TheDroppingShowsOnlyAboveItsBandWhileTheCharacterStandsVisible()
     {
         GameObject character = Character("Caganer");
         var walker = character.AddComponent<GoToClick>();
@@ -182,7 +182,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F4_FacesComeFromAnImageFileTheDefaultAndTheEasterEgg()
+    public void FacesComeFromAnImageFileTheDefaultAndTheEasterEgg()
     {
         GameObject holder = Host.Object("Target");
         GameObject character = Character("Caganer_Run", holder.transform);
@@ -214,7 +214,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F5_EachTapOnTheObjectPlaysTheNextClip()
+    public void EachTapOnTheObjectPlaysTheNextClip()
     {
         GameObject toy = Character("Toy");
         Host.Box(toy, Vector3.zero, new Vector3(2, 2, 2));
@@ -230,7 +230,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F6_TheLoopPlaysAtOnceOrWhenThePlayButtonIsTapped()
+    public void TheLoopPlaysAtOnceOrWhenThePlayButtonIsTapped()
     {
         GameObject film = Character("Film");
         var skin = Host.Object("Skin", film.transform).AddComponent<SkinnedMeshRenderer>();
@@ -255,7 +255,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F6_PlayingAutomaticallyStartsTheLoopAtOnce()
+    public void PlayingAutomaticallyStartsTheLoopAtOnce()
     {
         GameObject film = Character("Film");
         film.AddComponent<LoopAnimationPlayer>().loopingAnimation = Host.AnimationClip("loop");
@@ -266,7 +266,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F7_ObjectsShowInTurnAfterTheDelayAndAllHideAtTheEnd()
+    public void ObjectsShowInTurnAfterTheDelayAndAllHideAtTheEnd()
     {
         GameObject first = Model("First"), second = Model("Second");
         var show = Host.Object("Show").AddComponent<DalrirexScript>();
@@ -289,7 +289,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F8_EachTargetShownLoadsItsOwnPrefabInPlaceOfThePrevious()
+    public void EachTargetShownLoadsItsOwnPrefabInPlaceOfThePrevious()
     {
         GameObject manager = Host.Object("Manager");
         GameObject[] targets = { Host.Object("T1"), Host.Object("T2"), Host.Object("T3") };
@@ -318,7 +318,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F9_ThePrefabLoaderPutsASmallCopyUnderItsParentAndTakesItAway()
+    public void ThePrefabLoaderPutsASmallCopyUnderItsParentAndTakesItAway()
     {
         GameObject parent = Host.Object("Stage");
         Host.PutPrefab("Snowman", Model("Snowman"));
@@ -336,7 +336,7 @@ public class MarkerSceneTests : SceneTest
     }
 
     [Fact]
-    public void F10_HidingAndShowingATreeSwitchesItsRenderersCollidersAndScripts()
+    public void HidingAndShowingATreeSwitchesItsRenderersCollidersAndScripts()
     {
         GameObject root = Model("Root");
         var selector = root.AddComponent<_T_ModelSelector>();

@@ -1,4 +1,4 @@
-// Jobs C1-C2: the menus that paint a model and swap its parts.
+// The menus that paint a model and swap its parts.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -32,7 +32,7 @@ public class MenuTests : SceneTest
     static Host.Drawn Window => Host.Gui.First(d => d.Kind == "Window");
 
     [Fact]
-    public void C1_TheUnityMenuPaintsSwapsPartsAndSlides()
+    public void TheUnityMenuPaintsSwapsPartsAndSlides()
     {
         Material plain = Host.Material("plain"), red = Host.Material("red"), redSeat = Host.Material("redSeat");
         Texture2D[] materialButtons = { Host.Texture(50, 50, "plain"), Host.Texture(50, 50, "red") };
@@ -86,7 +86,7 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
-    public void C1_ATouchOutsideTheMenuTogglesItOnlyWhenItHitsACollider()
+    public void ATouchOutsideTheMenuTogglesItOnlyWhenItHitsACollider()
     {
         var menu = model.AddComponent<HorizontalMenuMatrix>();
         menu.materialsButtonsTextures = new[] { Host.Texture(50, 50, "plain") };
@@ -103,7 +103,7 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
-    public void C1_ADraggedRowOfButtonsStaysInTheMenuAndStopsAtItsEnd()
+    public void ADraggedRowOfButtonsStaysInTheMenuAndStopsAtItsEnd()
     {
         var menu = model.AddComponent<HorizontalMenuMatrix>();
         menu.materialsButtonsTextures = Enumerable.Range(0, 12).Select(i => Host.Texture(50, 50, "m" + i)).ToArray();
@@ -130,7 +130,7 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
-    public void C2_TheNativeMenuPaintsAndSwapsPartsByTabAndButton()
+    public void TheNativeMenuPaintsAndSwapsPartsByTabAndButton()
     {
         Material plain = Host.Material("plain"), red = Host.Material("red");
         var menu = model.AddComponent<HorizontalMenu>();

@@ -1,4 +1,4 @@
-// Jobs B1-B5: the model viewer from prefabs.
+// The model viewer from prefabs.
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -40,7 +40,7 @@ public class PrefabViewerTests : SceneTest
     }
 
     [Fact]
-    public void B1_TheFirstModelOfTheListShowsAndTheOthersAreHidden()
+    public void TheFirstModelOfTheListShowsAndTheOthersAreHidden()
     {
         ListPrefabs(5);
         Write("StreamingAssets/lamps.allinone", "m1\r\nm2\r\nm3\r\nm4\r\nm5\r\n");
@@ -53,7 +53,7 @@ public class PrefabViewerTests : SceneTest
     }
 
     [Fact]
-    public void B2_NextAndPreviousCrossTheWindowBorders()
+    public void NextAndPreviousCrossTheWindowBorders()
     {
         ListPrefabs(5);
         allInOne.customWindow = 3;
@@ -74,7 +74,7 @@ public class PrefabViewerTests : SceneTest
     [Theory]
     [InlineData(1, 3)]
     [InlineData(3, 2)]
-    public void B2_AWindowOfOneOrLongerThanTheListStillMovesBothWays(int window, int models)
+    public void AWindowOfOneOrLongerThanTheListStillMovesBothWays(int window, int models)
     {
         ListPrefabs(models);
         allInOne.customWindow = window;
@@ -94,7 +94,7 @@ public class PrefabViewerTests : SceneTest
     [Theory]
     [InlineData("Lamps")]
     [InlineData("")]
-    public void B3_GoingToAModelInAnotherWindowSlidesACopyOfTheCurrentOut(string folder)
+    public void GoingToAModelInAnotherWindowSlidesACopyOfTheCurrentOut(string folder)
     {
         allInOne.PathToPrefabs = folder;
         ListPrefabs(5, folder);
@@ -112,7 +112,7 @@ public class PrefabViewerTests : SceneTest
     }
 
     [Fact]
-    public void B3_AnUnknownNameGoesToTheFirstModel()
+    public void AnUnknownNameGoesToTheFirstModel()
     {
         ListPrefabs(9);
         allInOne.customWindow = 4;
@@ -127,7 +127,7 @@ public class PrefabViewerTests : SceneTest
     }
 
     [Fact]
-    public void B3_GoingToTheModelShownKeepsItsSizes()
+    public void GoingToTheModelShownKeepsItsSizes()
     {
         Sizes("m1;m1_big");
         ListPrefabs(2);
@@ -141,7 +141,7 @@ public class PrefabViewerTests : SceneTest
     }
 
     [Fact]
-    public void B4_TheLampListGetsThePrefabNamesOnEnable()
+    public void TheLampListGetsThePrefabNamesOnEnable()
     {
         viewer.AddComponent<_T_ModelSelector>();
         ListPrefabs(5);
@@ -153,7 +153,7 @@ public class PrefabViewerTests : SceneTest
     }
 
     [Fact]
-    public void B5_ASizeWithNoPrefabShowsNothingUntilTheDefaultComesBack()
+    public void ASizeWithNoPrefabShowsNothingUntilTheDefaultComesBack()
     {
         Sizes("");
         Write("StreamingAssets/Lamps.multisize", "m1;m1_gone");
@@ -168,7 +168,7 @@ public class PrefabViewerTests : SceneTest
     }
 
     [Fact]
-    public void B5_BiggerAndSmallerSizesSwapTheDefaultModel()
+    public void BiggerAndSmallerSizesSwapTheDefaultModel()
     {
         var sizes = Sizes("m1;m1_big;m1_huge\n");
         ListPrefabs(2);
@@ -190,7 +190,7 @@ public class PrefabViewerTests : SceneTest
     }
 
     [Fact]
-    public void B5_AHidingSlideResetsToTheDefaultSize()
+    public void AHidingSlideResetsToTheDefaultSize()
     {
         Sizes("m1;m1_big");
         ListPrefabs(2);
@@ -204,7 +204,7 @@ public class PrefabViewerTests : SceneTest
     }
 
     [Fact]
-    public void B5_ASwipeToAnotherModelBringsItsSizes()
+    public void ASwipeToAnotherModelBringsItsSizes()
     {
         Sizes("m1;m1_big\nm2;m2_big");
         ListPrefabs(2);
@@ -217,7 +217,7 @@ public class PrefabViewerTests : SceneTest
     }
 
     [Fact]
-    public void B1_OnAndroidTheListIsReadFromTheAppArchive()
+    public void OnAndroidTheListIsReadFromTheAppArchive()
     {
         Host.Platform = RuntimePlatform.Android;
         string apk = Path.Combine(Data, "app.apk");

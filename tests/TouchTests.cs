@@ -1,4 +1,4 @@
-// Jobs D1-D4: turning, moving and zooming an object by touch.
+// Turning, moving and zooming an object by touch.
 using System;
 using UnityEngine;
 using Xunit;
@@ -24,7 +24,7 @@ public class TouchTests : SceneTest
     }
 
     [Fact]
-    public void D1_ADragTurnsTheObjectOneWayOrTheOtherByItsSideOfTheObject()
+    public void ADragTurnsTheObjectOneWayOrTheOtherByItsSideOfTheObject()
     {
         target.AddComponent<RotateOneObject>();
 
@@ -41,7 +41,7 @@ public class TouchTests : SceneTest
     }
 
     [Fact]
-    public void D1_WithAPointToTurnAroundTheObjectOrbitsIt()
+    public void WithAPointToTurnAroundTheObjectOrbitsIt()
     {
         var rotate = target.AddComponent<RotateOneObject>();
         rotate.rotateAroundOptionalObject = Host.Object("Pivot").transform;
@@ -54,7 +54,7 @@ public class TouchTests : SceneTest
     }
 
     [Fact]
-    public void D1_ADragOnAGUIRectangleTurnsNothing()
+    public void ADragOnAGUIRectangleTurnsNothing()
     {
         target.AddComponent<RotateOneObject>();
         state.addGUIRect(new Rect(0, 0, 1024, 300), "bar");
@@ -66,7 +66,7 @@ public class TouchTests : SceneTest
     }
 
     [Fact]
-    public void D2_SideDragsTurnAndVerticalDragsMoveTheControllerWithinItsLimits()
+    public void SideDragsTurnAndVerticalDragsMoveTheControllerWithinItsLimits()
     {
         var upDown = target.AddComponent<Inc_Rotation_UpDown>();
         upDown.controller = Host.Object("Controller").transform;
@@ -101,7 +101,7 @@ public class TouchTests : SceneTest
     }
 
     [Fact]
-    public void D2_WithoutTheLimitPlanesTheControllerStays()
+    public void WithoutTheLimitPlanesTheControllerStays()
     {
         var upDown = target.AddComponent<Inc_Rotation_UpDown>();
         upDown.controller = Host.Object("Controller").transform;
@@ -119,7 +119,7 @@ public class TouchTests : SceneTest
     }
 
     [Fact]
-    public void D3_APinchZoomsByStepsWithinHalfAndTwiceTheStartScale()
+    public void APinchZoomsByStepsWithinHalfAndTwiceTheStartScale()
     {
         target.AddComponent<PinchZoom>();
 
@@ -139,7 +139,7 @@ public class TouchTests : SceneTest
     }
 
     [Fact]
-    public void D3_UnderAParentThatForbidsZoomNothingChanges()
+    public void UnderAParentThatForbidsZoomNothingChanges()
     {
         Host.Layers["NoPinchZoomAllowed"] = 8;
         GameObject parent = Host.Object("Parent");
@@ -154,7 +154,7 @@ public class TouchTests : SceneTest
     }
 
     [Fact]
-    public void D4_GUIRectanglesCatchTouchesUntilRemovedAndRotationOrZoomBlocksGUITouches()
+    public void GUIRectanglesCatchTouchesUntilRemovedAndRotationOrZoomBlocksGUITouches()
     {
         state.addGUIRect(new Rect(0, 0, 100, 50), "top");
         Assert.True(state.touchOnGUI(Host.Touch(10, 768 - 10, TouchPhase.Began)));
