@@ -80,7 +80,7 @@ public class AssetBundlesManager : MonoBehaviour {
 			
 			if(bundleRequest.asset != null)
 			{
-				GameObject instance = (GameObject)(UnityEngine.Object)Instantiate(bundleRequest.asset);
+				GameObject instance = (GameObject)Instantiate(bundleRequest.asset);
 				addLoadedAsset(bundleName, instance);
 				// Listeners on this object and its children get the name after the instance is
 				// stored, so getAssetFromBundle already returns it.
@@ -123,7 +123,7 @@ public class AssetBundlesManager : MonoBehaviour {
 
 		if(assetBundle != null)
 		{
-			UnityEngine.Object asset = (UnityEngine.Object)assetBundle.Load(bundleName);
+			UnityEngine.Object asset = assetBundle.Load(bundleName);
 			// A bundle with no asset of its own name instantiates nothing, and the queue goes on.
 			if(asset != null)
 			{

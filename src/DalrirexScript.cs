@@ -97,6 +97,4 @@ public class DalrirexScript : MonoBehaviour
 		}
 		return acumSeconds;
 	}
-	
-	public virtual void Main () {}
 }

@@ -38,7 +38,7 @@ public class GUIDeviceImages : MonoBehaviour {
 		bool ret = true;
 		if (Screen.width == IPAD_HEIGHT_RES || Screen.height == IPAD_HEIGHT_RES){
 			ret = false;
-		} else if (Screen.width == IPAD_HEIGHT_RES*2 || Screen.height == IPAD_HEIGHT_RES*2){
+		} else if (Screen.width == IPAD_RETINA_HEIGHT || Screen.height == IPAD_RETINA_HEIGHT){
 			ret = false;
 		}
 		Debug.Log("IS IPHONE? "+ret);

@@ -12,23 +12,22 @@ public class _T_ModelSelector : BaseGameObjectScript{
 	}
 	
 	void showModelSelector(){
-		object lamps = null;
-		_T_AllInOne_Prefabs _T_AllInOne_Prefabs = GetComponent<_T_AllInOne_Prefabs>();
+		string[] lamps = null;
+		_T_AllInOne_Prefabs prefabsViewer = GetComponent<_T_AllInOne_Prefabs>();
 		
 		// Without the prefab component, null is passed on to the native list.
-		if (_T_AllInOne_Prefabs != null)
-			lamps = _T_AllInOne_Prefabs.getListOfPrefabsNames();
+		if (prefabsViewer != null)
+			lamps = prefabsViewer.getListOfPrefabsNames();
 		
-		showLampsListWindow( (string[]) lamps);
+		showLampsListWindow(lamps);
 	}
 	
 	private bool showLampsListWindow(string[] lamps){
-		string result = null;
 		// The thread is attached to the JVM before making Java calls; the Java result is never
 		// used.
 		UnityEngine.AndroidJNI.AttachCurrentThread(); 
 		AndroidJavaClass jc = new AndroidJavaClass("com.qualetro.ar.Cyvovel.CyvovelMain");
-		result = jc.CallStatic<string>("openLampsList", lamps, name);
+		jc.CallStatic<string>("openLampsList", lamps, name);
 		return true;
 	}
 	
