@@ -100,13 +100,12 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	
 	//------------------------------------------------------------------------------
 	public override void afterEnableScript(){
-		HorizontalMenuMatrix scriptInstance = this;
 		Transform thisObjTransform = this.gameObject.transform;
 		Renderer rendererInChildren = (Renderer) thisObjTransform.GetComponentInChildren (typeof(Renderer));
 		bool renderingEnabled = rendererInChildren.enabled;
 		// if no rendering on, there is no need to refresh ios menu
 		if(renderingEnabled){
-			scriptInstance.updateTabsMenu();
+			updateTabsMenu();
 		}
 		else{
 			this.disableScript();
@@ -372,16 +371,15 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	//------------------------------------------------------------------------------
 	public virtual void paintWithMaterialAtIndex(int materialIndex){
 		DLog.l("paintWithMaterialAtIndex START", MethodInfo.GetCurrentMethod(), DLOG_ON);
-		HorizontalMenuMatrix scriptInstance = this;
 		Material paintingMaterial = null;
 		
 		//stocke di default
-		Material defaultMaterial = scriptInstance.getDefaultMaterialAtIndex(materialIndex);
+		Material defaultMaterial = getDefaultMaterialAtIndex(materialIndex);
 		DLog.l("defaultMaterialsList = "+paintingMaterial, MethodInfo.GetCurrentMethod(), DLOG_ON);
 		
 		for(int i=0; i<partsToBePainted.Length; i++){
 			//materiale costumizzato corrispettivo all'indice nel materil list (nil se non quello per ora)"
-			Material customMaterial = scriptInstance.getCustomMaterialAtIndex(materialIndex,i);
+			Material customMaterial = getCustomMaterialAtIndex(materialIndex,i);
 			DLog.l("customMaterial = "+customMaterial, MethodInfo.GetCurrentMethod(), DLOG_ON);
 			
 			if(customMaterial != null){
@@ -1002,13 +1000,12 @@ public class HorizontalMenuMatrix : BaseGameObjectScript {
 	/// zero.
 	/// </summary>
 	public virtual void Start(){
-		HorizontalMenuMatrix scriptInstance = this;
-		scriptInstance.loadGUITextures();
-		scriptInstance.configureHorizontalMenuWindowRect();
-		scriptInstance.initWindowAnimatableObject();
-		scriptInstance.saveChangeablePartsSizes();
-		scriptInstance.showOnlyDefaultParts();
+		loadGUITextures();
+		configureHorizontalMenuWindowRect();
+		initWindowAnimatableObject();
+		saveChangeablePartsSizes();
+		showOnlyDefaultParts();
 		if(!CreateGuiWithUnity)
-			scriptInstance.updateTabsMenu();
+			updateTabsMenu();
 	}
 }
