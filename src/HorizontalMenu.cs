@@ -579,7 +579,7 @@ public class HorizontalMenu : BaseGameObjectScript
   
   public virtual bool detectCollision(Touch touch)
   {
-    object screenPoint = null;
+    Vector3? screenPoint = null;
     RaycastHit hit;
     Ray ray;
     bool collided = false;

@@ -78,7 +78,7 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 		//Single value representing touch deltas (x, y)
 		float xYdelta = Mathf.Abs(touch.deltaPosition.y) + Mathf.Abs(touch.deltaPosition.x);
 		
-		object touchToRotation = TOUCH_TO_ROTATION_LANDSCAPE;
+		float touchToRotation = TOUCH_TO_ROTATION_LANDSCAPE;
 		//depending on device orientation, the TouchToRotation value will have different values
 		if (deviceOrientation == DeviceOrientation.LandscapeLeft){
 			lastOrientation = deviceOrientation;
@@ -101,7 +101,7 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 		}
 		
 		// Speed uses the factor of the orientation set above; face up or down keeps the landscape one.
-		float incRotation = xYdelta*(float)touchToRotation; //speed
+		float incRotation = xYdelta*touchToRotation; //speed
 		if (invertRotationDirection)
 			incRotation = -incRotation;
 		
@@ -113,7 +113,7 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 		float velocidadRotacionZ = (rotateAroundZ) ? incRotation : 0;
 
 
-		object touchDirection = null;
+		TouchDirection touchDirection;
 
 		// On Ended the stored move values are reused instead of reading the final delta, so the
 		// last direction persists; they are cleared once used.
@@ -124,7 +124,7 @@ public class Inc_Rotation_UpDown : BaseGameObjectScript{
 			touchDirection = detectMoveDirection(touch);
 
 		Quadrant quadrant = detectQuadrantTouched(touch);
-		ActionToDo actionToDo = getRotation_UpAndDown((TouchDirection)touchDirection, quadrant);
+		ActionToDo actionToDo = getRotation_UpAndDown(touchDirection, quadrant);
 
 
 
