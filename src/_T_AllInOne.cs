@@ -187,9 +187,9 @@ public class _T_AllInOne : BaseGameObjectScript {
 		allInOneAnimations = (AllInOneAnimations)gameObject.AddComponent(typeof(AllInOneAnimations));
 		allInOneAnimations.setAnimationFollowingWallDirection(DragObjectFollowingWallDirection);
 		
-		string PATH_TO_XML = PathToPrefabs + ConfigFileExtension;
+		string configFileName = PathToPrefabs + ConfigFileExtension;
 		allInOneWindow = new AllInOneWindow();
-		allInOneWindow.initWindowWithConfigAndGameObjectAndScale(PATH_TO_XML, gameObject, ScaleAllModelsBy);
+		allInOneWindow.initWindowWithConfigAndGameObjectAndScale(configFileName, gameObject, ScaleAllModelsBy);
 		allInOneWindow.setAllInOneAnimations(allInOneAnimations);
 		windowAlreadyInitialized = true;
 	}
