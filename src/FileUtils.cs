@@ -46,7 +46,7 @@ public class FileUtils {
 
 		// Splits on both line endings and drops empty lines, so CRLF files and a trailing newline
 		// give only the lines of text.
-		string[] line = fileContents.Split(new char[]{"\r"[0], "\n"[0]}, System.StringSplitOptions.RemoveEmptyEntries);
+		string[] line = fileContents.Split(new char[]{'\r', '\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 		return line;
 	}
 
